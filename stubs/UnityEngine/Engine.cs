@@ -27,8 +27,11 @@ namespace UnityEngine
         /// <summary>The host's scene builder: makes the objects of a build index.</summary>
         public static Action<int> SceneBuilder;
 
+        /// <summary>Every live object in creation order, for the host's commands and clips.</summary>
+        public static IReadOnlyList<GameObject> Objects => objects;
+
         /// <summary>Set by Application.Quit; the host stops reading commands.</summary>
-        public static bool QuitRequested { get; internal set; }
+        public static bool QuitRequested { get; set; }
 
         internal static MethodInfo FindMethod(Type type, string name)
         {
