@@ -27,13 +27,17 @@ public static class Game
     }
 
     /// <summary>A new profile on a desktop player with ads, then the scene loaded through the host.</summary>
-    public static void Start(int scene, params (string name, string value)[] environment)
+    public static void Start(int scene, params (string name, string value)[] environment) => Start(scene, null, environment);
+
+    /// <summary>As Start, with stored values set on the new profile before the scene loads.</summary>
+    public static void Start(int scene, Action prefs, params (string name, string value)[] environment)
     {
         foreach (string name in new[] { "PLATFORM", "ADS", "ANDROID_PACKAGES", "SYSTEM_LANGUAGE", "SCREEN" })
             Environment.SetEnvironmentVariable(name, null);
         foreach (var (name, value) in environment) Environment.SetEnvironmentVariable(name, value);
         Social.Active = noService;
         PlayerPrefs.DeleteAll();
+        prefs?.Invoke();
         Time.timeScale = 1;
         Exceptions.Clear();
         Run("log");
@@ -49,6 +53,26 @@ public static class Game
 
     public static GameObject Find(string path) => Commands.Find(path);
     public static T Get<T>(string path) => Find(path).GetComponent<T>();
+
+    public static Vector3 Ball => Find("Player").transform.position;
+
+    public static void Frames(Func<bool> until, float seconds)
+    {
+        for (int i = 0; i < seconds * 60 && !until(); i++) Commands.Frames(1);
+    }
+
+    /// <summary>Play, then the countdown.</summary>
+    public static void Resume() => Run("click Text and sprites/Canvas/Pause menu/Start buttons/Play button", "wait 2.5");
+
+    /// <summary>Along the border to column x, then straight across the sea to the other border.</summary>
+    public static void Cut(float x)
+    {
+        bool fromBottom = Ball.z < 15;
+        Run("key " + (Ball.x > x ? "LeftArrow" : "RightArrow"));
+        Frames(() => Math.Abs(Ball.x - x) < 0.2f, 8);
+        Run("key " + (fromBottom ? "UpArrow" : "DownArrow"));
+        Frames(() => fromBottom ? Ball.z > 26.8f : Ball.z < 3.2f, 12);
+    }
 
     public static void NoExceptions() => Assert.True(Exceptions.Count == 0, string.Join("\n", Exceptions));
 }

@@ -40,7 +40,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool keepOnLoad;
+        internal bool keepOnLoad, dying;
         bool active = true;
         public string tag = "Untagged";
         public int layer;

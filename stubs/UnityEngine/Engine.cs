@@ -157,6 +157,7 @@ namespace UnityEngine
         internal static void ScheduleDestroy(Object obj, float delay)
         {
             if (obj is null) return;
+            if (delay <= 0 && obj is GameObject go) go.dying = true;
             destroys.Add((obj, Time.time + delay));
         }
 
@@ -243,7 +244,7 @@ namespace UnityEngine
         static void Broadcast(string name)
         {
             foreach (MonoBehaviour mb in Scripts())
-                if (mb.started && Live(mb) && FindMethod(mb.GetType(), name) != null) Call(mb, name);
+                if (mb.started && Live(mb) && !mb.gameObject.dying && FindMethod(mb.GetType(), name) != null) Call(mb, name);
         }
 
         static void RunStarts()
