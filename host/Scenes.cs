@@ -617,7 +617,7 @@ public static class Scenes
         }
         foreach (var (x, z, sx, sz) in new[] { (20f, 0f, 42f, 1f), (20f, 30f, 42f, 1f), (0f, 15f, 1f, 32f), (40f, 15f, 1f, 32f) })
             Box(Obj("Wall", null, x, 0.3f, z), sx, 2, sz);
-        Box(Obj("Ground", null, 20, -1.05f, 15), 44, 2, 34);
+        Box(Obj("Ground", null, 20, -1.3f, 15), 44, 2, 34);
 
         // Inspector fields.
         display.win_or_lose = winOrLose;

@@ -16,13 +16,13 @@ public class AchievementAndLeader
 	{
 		// Every tier reads and decodes the saved value again. Each check is independent, so a
 		// total of 12000 unlocks both the first and second tiers.
-		if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins"), Encryption.key)) >= 3000) {
+		if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins", Encryption.Encode("250", Encryption.key)), Encryption.key)) >= 3000) {
 			AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_rich_man_i);
 		}
-		if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins"), Encryption.key)) >= 10000) {
+		if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins", Encryption.Encode("250", Encryption.key)), Encryption.key)) >= 10000) {
 			AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_rich_man_ii);
 		}
-		if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins"), Encryption.key)) >= 25000) {
+		if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins", Encryption.Encode("250", Encryption.key)), Encryption.key)) >= 25000) {
 			AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_rich_man_iii);
 		}
 	}
@@ -83,15 +83,15 @@ public class AchievementAndLeader
 			yield return new WaitForEndOfFrame();
 
 			//пополнение баланса монет
-			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins"), Encryption.key)) >= 3000)
+			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins", Encryption.Encode("250", Encryption.key)), Encryption.key)) >= 3000)
 			{
 				AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_rich_man_i);
 			}
-			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins"), Encryption.key)) >= 10000)
+			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins", Encryption.Encode("250", Encryption.key)), Encryption.key)) >= 10000)
 			{
 				AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_rich_man_ii);
 			}
-			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins"), Encryption.key)) >= 25000)
+			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins", Encryption.Encode("250", Encryption.key)), Encryption.key)) >= 25000)
 			{
 				AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_rich_man_iii);
 			}
@@ -99,15 +99,15 @@ public class AchievementAndLeader
 			yield return new WaitForEndOfFrame();
 
 			//сбор бонусов
-			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S bonuses pick up"), Encryption.key)) >= 15)
+			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S bonuses pick up", Encryption.Encode("0", Encryption.key)), Encryption.key)) >= 15)
 			{
 				AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_picker_i);
 			}
-			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S bonuses pick up"), Encryption.key)) >= 50)
+			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S bonuses pick up", Encryption.Encode("0", Encryption.key)), Encryption.key)) >= 50)
 			{
 				AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_picker_ii);
 			}
-			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S bonuses pick up"), Encryption.key)) >= 150)
+			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S bonuses pick up", Encryption.Encode("0", Encryption.key)), Encryption.key)) >= 150)
 			{
 				AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_picker_iii);
 			}
@@ -115,15 +115,15 @@ public class AchievementAndLeader
 			yield return new WaitForEndOfFrame();
 
 			//сбои в расчетах
-			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S cut off"), Encryption.key)) >= 200)
+			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S cut off", Encryption.Encode("0", Encryption.key)), Encryption.key)) >= 200)
 			{
 				AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_tactician_i);
 			}
-			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S cut off"), Encryption.key)) >= 750)
+			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S cut off", Encryption.Encode("0", Encryption.key)), Encryption.key)) >= 750)
 			{
 				AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_tactician_ii);
 			}
-			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S cut off"), Encryption.key)) >= 1500)
+			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S cut off", Encryption.Encode("0", Encryption.key)), Encryption.key)) >= 1500)
 			{
 				AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_tactician_iii);
 			}
@@ -131,15 +131,15 @@ public class AchievementAndLeader
 			yield return new WaitForEndOfFrame();
 
 			//потеряно жизней
-			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S lost lifes"), Encryption.key)) >= 15)
+			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S lost lifes", Encryption.Encode("0", Encryption.key)), Encryption.key)) >= 15)
 			{
 				AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_persistent_i);
 			}
-			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S lost lifes"), Encryption.key)) >= 45)
+			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S lost lifes", Encryption.Encode("0", Encryption.key)), Encryption.key)) >= 45)
 			{
 				AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_persistent_ii);
 			}
-			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S lost lifes"), Encryption.key)) >= 100)
+			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S lost lifes", Encryption.Encode("0", Encryption.key)), Encryption.key)) >= 100)
 			{
 				AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_persistent_iii);
 			}
@@ -147,15 +147,15 @@ public class AchievementAndLeader
 			yield return new WaitForEndOfFrame();
 
 			//расстояние пройдено
-			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S distance"), Encryption.key)) >= 2500)
+			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S distance", Encryption.Encode("0", Encryption.key)), Encryption.key)) >= 2500)
 			{
 				AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_traveler_i);
 			}
-			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S distance"), Encryption.key)) >= 10000)
+			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S distance", Encryption.Encode("0", Encryption.key)), Encryption.key)) >= 10000)
 			{
 				AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_traveler_ii);
 			}
-			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S distance"), Encryption.key)) >= 25000)
+			if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("S distance", Encryption.Encode("0", Encryption.key)), Encryption.key)) >= 25000)
 			{
 				AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_traveler_iii);
 			}
@@ -192,15 +192,15 @@ public class AchievementAndLeader
 
 		// Endless-mode maximums mix storage formats: coins and time bonus are encoded strings,
 		// while cut off and bonuses are plain ints.
-		if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("SE max coins"), Encryption.key)) >= 100)
+		if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("SE max coins", Encryption.Encode("0", Encryption.key)), Encryption.key)) >= 100)
 		{
 			AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_profitable_i);
 		}
-		if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("SE max coins"), Encryption.key)) >= 350)
+		if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("SE max coins", Encryption.Encode("0", Encryption.key)), Encryption.key)) >= 350)
 		{
 			AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_profitable_ii);
 		}
-		if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("SE max coins"), Encryption.key)) >= 750)
+		if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("SE max coins", Encryption.Encode("0", Encryption.key)), Encryption.key)) >= 750)
 		{
 			AchievementAndLeader.unlockAchievement(AchievementAndLeader.achievement_profitable_iii);
 		}
@@ -224,15 +224,15 @@ public class AchievementAndLeader
 		yield return new WaitForEndOfFrame();
 
 		//максимальное время бонуса
-		if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("SE max time bonus"), Encryption.key)) >= 5000)
+		if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("SE max time bonus", Encryption.Encode("0", Encryption.key)), Encryption.key)) >= 5000)
 		{
 			AchievementAndLeader.unlockAchievement(achievement_highspeed_i);
 		}
-		if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("SE max time bonus"), Encryption.key)) >= 12500)
+		if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("SE max time bonus", Encryption.Encode("0", Encryption.key)), Encryption.key)) >= 12500)
 		{
 			AchievementAndLeader.unlockAchievement(achievement_highspeed_ii);
 		}
-		if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("SE max time bonus"), Encryption.key)) >= 20000)
+		if (int.Parse(Encryption.Decode(PlayerPrefs.GetString("SE max time bonus", Encryption.Encode("0", Encryption.key)), Encryption.key)) >= 20000)
 		{
 			AchievementAndLeader.unlockAchievement(achievement_highspeed_iii);
 		}
@@ -308,76 +308,76 @@ public class AchievementAndLeader
 	//id достижений
 	//Общие достижения
 	//Собрал X-е количество звезд
-	private const string achievement_stargazer_i = "YOUR_ACHIEVEMENT_STARGAZER_I_ID";
+	private const string achievement_stargazer_i = GPGSIds.achievement_stargazer_i;
 	/// <summary>
 	/// These identifiers must match the achievement ids configured in the game service, or
 	/// reporting fails and only logs the failure.
 	/// </summary>
-	private const string achievement_stargazer_ii = "YOUR_ACHIEVEMENT_STARGAZER_II_ID";
-	private const string achievement_stargazer_iii = "YOUR_ACHIEVEMENT_STARGAZER_III_ID";
+	private const string achievement_stargazer_ii = GPGSIds.achievement_stargazer_ii;
+	private const string achievement_stargazer_iii = GPGSIds.achievement_stargazer_iii;
 
 	//Всего заработано X-е количество монет
-	private const string achievement_rich_man_i = "YOUR_ACHIEVEMENT_RICH_MAN_I_ID";
-	private const string achievement_rich_man_ii = "YOUR_ACHIEVEMENT_RICH_MAN_II_ID";
-	private const string achievement_rich_man_iii = "YOUR_ACHIEVEMENT_RICH_MAN_III_ID";
+	private const string achievement_rich_man_i = GPGSIds.achievement_rich_man_i;
+	private const string achievement_rich_man_ii = GPGSIds.achievement_rich_man_ii;
+	private const string achievement_rich_man_iii = GPGSIds.achievement_rich_man_iii;
 
 	//Всего заработано X-е количество кристаллов
-	private const string achievement_collector_i = "YOUR_ACHIEVEMENT_COLLECTOR_I_ID";
-	private const string achievement_collector_ii = "YOUR_ACHIEVEMENT_COLLECTOR_II_ID";
-	private const string achievement_collector_iii = "YOUR_ACHIEVEMENT_COLLECTOR_III_ID";
+	private const string achievement_collector_i = GPGSIds.achievement_collector_i;
+	private const string achievement_collector_ii = GPGSIds.achievement_collector_ii;
+	private const string achievement_collector_iii = GPGSIds.achievement_collector_iii;
 
 	//Собрал X-е количество бонусов
-	private const string achievement_picker_i = "YOUR_ACHIEVEMENT_PICKER_I_ID";
-	private const string achievement_picker_ii = "YOUR_ACHIEVEMENT_PICKER_II_ID";
-	private const string achievement_picker_iii = "YOUR_ACHIEVEMENT_PICKER_III_ID";
+	private const string achievement_picker_i = GPGSIds.achievement_picker_i;
+	private const string achievement_picker_ii = GPGSIds.achievement_picker_ii;
+	private const string achievement_picker_iii = GPGSIds.achievement_picker_iii;
 
 	//Не допустил X-е количество сбоев в работе аппарата
-	private const string achievement_tactician_i = "YOUR_ACHIEVEMENT_TACTICIAN_I_ID";
-	private const string achievement_tactician_ii = "YOUR_ACHIEVEMENT_TACTICIAN_II_ID";
-	private const string achievement_tactician_iii = "YOUR_ACHIEVEMENT_TACTICIAN_III_ID";
+	private const string achievement_tactician_i = GPGSIds.achievement_tactician_i;
+	private const string achievement_tactician_ii = GPGSIds.achievement_tactician_ii;
+	private const string achievement_tactician_iii = GPGSIds.achievement_tactician_iii;
 
 	//Потерял X-е количество жизней аппаратом
-	private const string achievement_persistent_i = "YOUR_ACHIEVEMENT_PERSISTENT_I_ID";
-	private const string achievement_persistent_ii = "YOUR_ACHIEVEMENT_PERSISTENT_II_ID";
-	private const string achievement_persistent_iii = "YOUR_ACHIEVEMENT_PERSISTENT_III_ID";
+	private const string achievement_persistent_i = GPGSIds.achievement_persistent_i;
+	private const string achievement_persistent_ii = GPGSIds.achievement_persistent_ii;
+	private const string achievement_persistent_iii = GPGSIds.achievement_persistent_iii;
 
 	//Пересек зоны действия X-го количества станций
-	private const string achievement_traveler_i = "YOUR_ACHIEVEMENT_TRAVELER_I_ID";
-	private const string achievement_traveler_ii = "YOUR_ACHIEVEMENT_TRAVELER_II_ID";
-	private const string achievement_traveler_iii = "YOUR_ACHIEVEMENT_TRAVELER_III_ID";
+	private const string achievement_traveler_i = GPGSIds.achievement_traveler_i;
+	private const string achievement_traveler_ii = GPGSIds.achievement_traveler_ii;
+	private const string achievement_traveler_iii = GPGSIds.achievement_traveler_iii;
 
 	//Бесконечная игра
 	//Заработанный множитель 
-	private const string achievement_multiplier_i = "YOUR_ACHIEVEMENT_MULTIPLIER_I_ID";
-	private const string achievement_multiplier_ii = "YOUR_ACHIEVEMENT_MULTIPLIER_II_ID";
-	private const string achievement_multiplier_iii = "YOUR_ACHIEVEMENT_MULTIPLIER_III_ID";
+	private const string achievement_multiplier_i = GPGSIds.achievement_multiplier_i;
+	private const string achievement_multiplier_ii = GPGSIds.achievement_multiplier_ii;
+	private const string achievement_multiplier_iii = GPGSIds.achievement_multiplier_iii;
 
 	//Заработал X-е количество монет за одну игру
-	private const string achievement_profitable_i = "YOUR_ACHIEVEMENT_PROFITABLE_I_ID";
-	private const string achievement_profitable_ii = "YOUR_ACHIEVEMENT_PROFITABLE_II_ID";
-	private const string achievement_profitable_iii = "YOUR_ACHIEVEMENT_PROFITABLE_III_ID";
+	private const string achievement_profitable_i = GPGSIds.achievement_profitable_i;
+	private const string achievement_profitable_ii = GPGSIds.achievement_profitable_ii;
+	private const string achievement_profitable_iii = GPGSIds.achievement_profitable_iii;
 
 	//Не допустил X-е количество сбоев в работе аппарата за одну игру
-	private const string achievement_daredevil_i = "YOUR_ACHIEVEMENT_DAREDEVIL_I_ID";
-	private const string achievement_daredevil_ii = "YOUR_ACHIEVEMENT_DAREDEVIL_II_ID";
-	private const string achievement_daredevil_iii = "YOUR_ACHIEVEMENT_DAREDEVIL_III_ID";
+	private const string achievement_daredevil_i = GPGSIds.achievement_daredevil_i;
+	private const string achievement_daredevil_ii = GPGSIds.achievement_daredevil_ii;
+	private const string achievement_daredevil_iii = GPGSIds.achievement_daredevil_iii;
 
 	//Работал однин X-е количество секунд активации бонуса
-	private const string achievement_highspeed_i = "YOUR_ACHIEVEMENT_HIGHSPEED_I_ID";
-	private const string achievement_highspeed_ii = "YOUR_ACHIEVEMENT_HIGHSPEED_II_ID";
-	private const string achievement_highspeed_iii = "YOUR_ACHIEVEMENT_HIGHSPEED_III_ID";
+	private const string achievement_highspeed_i = GPGSIds.achievement_highspeed_i;
+	private const string achievement_highspeed_ii = GPGSIds.achievement_highspeed_ii;
+	private const string achievement_highspeed_iii = GPGSIds.achievement_highspeed_iii;
 
 	//Получил X-е количество бонусов за одну игру
-	private const string achievement_improved_i = "YOUR_ACHIEVEMENT_IMPROVED_I_ID";
-	private const string achievement_improved_ii = "YOUR_ACHIEVEMENT_IMPROVED_II_ID";
-	private const string achievement_improved_iii = "YOUR_ACHIEVEMENT_IMPROVED_III_ID";
+	private const string achievement_improved_i = GPGSIds.achievement_improved_i;
+	private const string achievement_improved_ii = GPGSIds.achievement_improved_ii;
+	private const string achievement_improved_iii = GPGSIds.achievement_improved_iii;
 
 	//Собрал свою первую звезду
-	private const string achievement_beginner = "YOUR_ACHIEVEMENT_BEGINNER_ID";
+	private const string achievement_beginner = GPGSIds.achievement_beginner;
 
 	//Рекорд бесконечной игры
-	private const string leaderboard_kings_of_the_endless_mode = "YOUR_LEADERBOARD_ENDLESS_MODE_ID";
+	private const string leaderboard_kings_of_the_endless_mode = GPGSIds.leaderboard_kings_of_the_endless_mode;
 
 	//Сбор звезд
-	private const string leaderboard_best_star_collectors = "YOUR_LEADERBOARD_STAR_COLLECTORS_ID";
+	private const string leaderboard_best_star_collectors = GPGSIds.leaderboard_best_star_collectors;
 }

@@ -237,8 +237,8 @@ public class Enemy : MonoBehaviour {
 		GameObject timerObject = GameObject.Find ("Timer (slowing)");				//Taking slowing timer
 		float koef = 1f;
 		if (timerObject.GetComponent<Timer> ().isActive ()) {						//If slowing mode was activated
-			if (PlayerPrefs.HasKey ("Slowing rate"))
-				koef = 1.25f + PlayerPrefs.GetInt ("Slowing rate") * 0.25f;
+			if (PlayerPrefs.HasKey ("Slow rate"))
+				koef = 1.25f + PlayerPrefs.GetInt ("Slow rate") * 0.25f;
 			else
 				koef = 1.5f;			
 		}

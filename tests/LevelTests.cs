@@ -67,3 +67,59 @@ public class LevelTests
         Game.NoExceptions();
     }
 }
+
+public class LivesTests
+{
+    /// <summary>Up, left, down, then right across its own mark: the ball dies.</summary>
+    static void RunIntoOwnMark()
+    {
+        Game.Run("key UpArrow", "wait 0.6", "key LeftArrow", "wait 0.4", "key DownArrow", "wait 0.25", "key RightArrow", "wait 0.6");
+    }
+
+    static string Lives() => Game.Run("text Text and sprites/Lifes").Trim();
+
+    [Fact]
+    public void ADeathCostsALifeAndRespawnsTheBallShieldedThenTheLastChanceVideoGivesOneMore()
+    {
+        Game.Start(7, () => { PlayerPrefs.SetInt("Tutorial joystick", 1); PlayerPrefs.SetInt("Speed", 8); PlayerPrefs.SetInt("Lifes", 2); });
+        Game.Resume();
+        RunIntoOwnMark();
+        Game.Run("wait 0.5");
+        Assert.Equal("x 1", Lives());
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Mark"));
+        Assert.True(Mathf.Abs(Game.Ball.x - 20) < 0.5f && Mathf.Abs(Game.Ball.z - 2) < 0.5f, "" + Game.Ball);
+        Assert.True(Game.Find("Player/Shield").activeSelf);
+        Game.Run("wait 2");
+        Assert.False(Game.Find("Player/Shield").activeSelf);
+
+        RunIntoOwnMark();
+        Assert.True(Game.Find("Text and sprites/Canvas/Last chance window").activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+        Game.Run("log", "click Text and sprites/Canvas/Last chance window/Play button");
+        Assert.Contains("ad rewardedVideo", Game.Run("log"));
+        Assert.False(Game.Find("Text and sprites/Canvas/Last chance window").activeSelf);
+        Game.Run("wait 2.5");
+        Assert.Equal("x 1", Lives());
+        Assert.Equal(1f, Time.timeScale);
+
+        Game.Run("wait 2");
+        RunIntoOwnMark();
+        Assert.True(Game.Find("Text and sprites/Win or lose").activeSelf);
+        Assert.Equal("Game over", Game.Run("text Text and sprites/Win or lose/Title").Trim());
+        Game.NoExceptions();
+    }
+
+    [Fact]
+    public void WithoutAnAdTheLastChanceButtonIsDisabledAndTheCountdownEndsTheGame()
+    {
+        Game.Start(7, () => { PlayerPrefs.SetInt("Tutorial joystick", 1); PlayerPrefs.SetInt("Speed", 8); PlayerPrefs.SetInt("Lifes", 1); }, ("ADS", "off"));
+        Game.Resume();
+        RunIntoOwnMark();
+        Assert.Equal("not clickable Text and sprites/Canvas/Last chance window/Play button",
+            Game.Run("click Text and sprites/Canvas/Last chance window/Play button").Trim());
+        Game.Run("wait 5.5");
+        Assert.False(Game.Find("Text and sprites/Canvas/Last chance window").activeSelf);
+        Assert.Equal("Game over", Game.Run("text Text and sprites/Win or lose/Title").Trim());
+        Game.NoExceptions();
+    }
+}
