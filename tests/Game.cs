@@ -74,5 +74,15 @@ public static class Game
         Frames(() => fromBottom ? Ball.z > 26.8f : Ball.z < 3.2f, 12);
     }
 
+    /// <summary>The screen point where the main camera sees a world point.</summary>
+    public static Vector2 ScreenPoint(Vector3 world)
+    {
+        Camera cam = Camera.main;
+        Vector3 q = Quaternion.Inverse(cam.transform.rotation) * (world - cam.transform.position);
+        float tan = (float)Math.Tan(cam.fieldOfView * Math.PI / 360.0);
+        float aspect = Screen.width / (float)Screen.height;
+        return new Vector2((q.x / (q.z * tan * aspect) + 1) / 2 * Screen.width, (q.y / (q.z * tan) + 1) / 2 * Screen.height);
+    }
+
     public static void NoExceptions() => Assert.True(Exceptions.Count == 0, string.Join("\n", Exceptions));
 }
