@@ -94,10 +94,14 @@ namespace UnityEngine
             return x > 0 && y > 0 && z > 0 ? new Vector3(x, y, z) : (Vector3?)null;
         }
 
-        /// <summary>The axis of least overlap, pointing from b towards a.</summary>
-        static Vector3 Normal(Vector3 depth, (Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b)
+        /// <summary>
+        /// The axis of least overlap, pointing from b towards a; a body without gravity moves in the
+        /// ground plane, so only x and z count for it.
+        /// </summary>
+        static Vector3 Normal(Vector3 depth, (Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b, bool planar)
         {
             Vector3 d = (a.min + a.max) / 2 - (b.min + b.max) / 2;
+            if (planar) depth.y = float.MaxValue;
             if (depth.x <= depth.y && depth.x <= depth.z) return new Vector3(d.x < 0 ? -1 : 1, 0, 0);
             if (depth.z <= depth.y) return new Vector3(0, 0, d.z < 0 ? -1 : 1);
             return new Vector3(0, d.y < 0 ? -1 : 1, 0);
@@ -132,7 +136,7 @@ namespace UnityEngine
                     if (other != null && order[b] < order[a]) continue;
                     Vector3? depth = Overlap(bounds[a], bounds[b]);
                     if (depth == null) continue;
-                    Vector3 normal = Normal(depth.Value, bounds[a], bounds[b]);
+                    Vector3 normal = Normal(depth.Value, bounds[a], bounds[b], !body.useGravity);
                     now.Add((a, b));
                     bool fresh = !touching.Contains((a, b));
                     if (fresh && (other != null || kinds.Add((b.gameObject.layer, b.gameObject.tag))))
