@@ -95,7 +95,10 @@ public class Timer : MonoBehaviour
     {
         obj = obj1;
         if (value2 != -1)
+        {
             timer = 0;
+            time1 = 0;
+        }
         
         // For the player, time1 is an absolute end time. For a power-up, it extends the current
         // one.
