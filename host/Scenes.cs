@@ -519,7 +519,7 @@ public static class Scenes
         if (endless)
         {
             sm = Add<ScoreManager>(fieldController);
-            sm.scoreText = Mesh("Score", ts, "Счёт: 0");
+            sm.scoreText = Mesh("Score", ts);
             sm.highScoreText = Mesh("Best score", ts);
             GameObject timeBonus = Mesh("Time bonus", ts).gameObject;
             Add<Animator>(timeBonus);
