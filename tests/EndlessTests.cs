@@ -56,7 +56,7 @@ public class EndlessTests
         Game.NoExceptions();
     }
 
-    static void LoseEveryLife()
+    internal static void LoseEveryLife()
     {
         for (int i = 0; i < 25 && !Game.Find("Text and sprites/Win or lose").activeSelf; i++)
         {

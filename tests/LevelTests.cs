@@ -7,7 +7,7 @@ public class LevelTests
 {
     static int Progress() => int.Parse(Game.Run("text Text and sprites/Progress").Split('%')[0]);
 
-    static void FastBall()
+    internal static void FastBall()
     {
         PlayerPrefs.SetInt("Tutorial joystick", 1);
         PlayerPrefs.SetInt("Speed", 8);
@@ -15,7 +15,7 @@ public class LevelTests
     }
 
     /// <summary>Cuts the sea beside the enemies, on the side with more sea, until the level is won.</summary>
-    static void WinByCuts()
+    internal static void WinByCuts()
     {
         for (int i = 0; i < 40 && !Game.Find("Text and sprites/Win or lose").activeSelf; i++)
         {

@@ -42,15 +42,19 @@ namespace GooglePlayGames
 
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            if (signedIn && progress >= 100.0 && unlocked.Add(achievementID)) Debug.Log("achievement " + achievementID);
+            if (signedIn && progress >= 100.0)
+            {
+                unlocked.Add(achievementID);
+                Debug.Log("achievement " + achievementID);
+            }
             callback(signedIn);
         }
 
         public void ReportScore(long score, string board, Action<bool> callback)
         {
-            if (signedIn && (!bestScores.TryGetValue(board, out long best) || score > best))
+            if (signedIn)
             {
-                bestScores[board] = score;
+                if (!bestScores.TryGetValue(board, out long best) || score > best) bestScores[board] = score;
                 Debug.Log("score " + board + " " + score);
             }
             callback(signedIn);

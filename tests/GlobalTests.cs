@@ -1,0 +1,58 @@
+// G1-G2: stored figures are kept encoded and grow with play; the camera and menu fit the screen;
+// one music player lives across scenes; enemies' balls spin; the ball wears the chosen skin.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GlobalTests
+{
+    static int Stored(string key) => int.Parse(Encryption.Decode(PlayerPrefs.GetString(key), Encryption.key));
+
+    [Fact]
+    public void StatisticsAreStoredEncodedAndGrowAsTheGameIsPlayed()
+    {
+        Game.Start(7, () => { LevelTests.FastBall(); PlayerPrefs.SetInt("Lifes", 3); });
+        Game.Resume();
+        Game.Run("key UpArrow", "wait 0.6", "key LeftArrow", "wait 0.4", "key DownArrow", "wait 0.25", "key RightArrow", "wait 1", "wait 2");
+        Game.Cut(5);
+        foreach (string key in new[] { "S distance", "S cut off", "S lost lifes" })
+        {
+            Assert.False(int.TryParse(PlayerPrefs.GetString(key), out _), key + " is stored plain");
+            Assert.True(Stored(key) >= 1, key);
+        }
+        Assert.True(Stored("S distance") > 20);
+        XonixCoins.incCoins(5);
+        Assert.Equal(255, Stored("Xonix coins"));
+        Assert.Equal(255, Stored("S total coins"));
+        Game.NoExceptions();
+    }
+
+    [Theory]
+    [InlineData("1440x1080", 65.67f, 280f)]
+    [InlineData("2560x1080", 52f, 186.67f)]
+    public void TheCameraAndMenuSizesFollowTheScreensAspectRatio(string screen, float fieldOfView, float upgradesButtonSize)
+    {
+        Game.Start(0, ("SCREEN", screen));
+        Assert.Equal(fieldOfView, Game.Get<Camera>("Main Camera").fieldOfView, 1);
+        Assert.Equal(upgradesButtonSize, Game.Get<RectTransform>("Canvas/Upgrades button").sizeDelta.x, 1);
+        if (screen == "2560x1080") Assert.Equal(50, Game.Get<UnityEngine.UI.Text>("Canvas/Levels button/Text").fontSize);
+        Game.NoExceptions();
+    }
+
+    [Fact]
+    public void OneMusicPlayerLivesAcrossLevelsEnemyBallsSpinAndTheBallWearsTheChosenSkin()
+    {
+        Game.Start(8, () => PlayerPrefs.SetInt("Choosen ball", 3));
+        Game.Run("scene 9", "scene 8");
+        Assert.Single(Engine.Objects, o => o.name == "Music player" || o.name == "Music");
+        Assert.Equal("skin 3", Game.Get<MeshRenderer>("Player").material.name);
+        Game.Resume();
+        Transform ball = GameObject.FindGameObjectsWithTag("Sea_enemy")[0].transform.Find("Material");
+        Quaternion before = ball.rotation;
+        Game.Run("wait 0.5");
+        Assert.NotEqual(before, ball.rotation);
+        Game.Run("scene 0");
+        Assert.DoesNotContain(Engine.Objects, o => o.name == "Music player");
+        Game.NoExceptions();
+    }
+}
