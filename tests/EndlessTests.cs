@@ -61,7 +61,8 @@ public class EndlessTests
         for (int i = 0; i < 25 && !Game.Find("Text and sprites/Win or lose").activeSelf; i++)
         {
             if (Game.Find("Text and sprites/Canvas/Last chance window").activeSelf) Game.Run("key Escape");
-            else Game.Run("key UpArrow", "wait 0.6", "key LeftArrow", "wait 0.4", "key DownArrow", "wait 0.25", "key RightArrow", "wait 0.6", "wait 2.5");
+            else Game.RunIntoOwnMark();
+            Game.Run("wait 2.5");
         }
     }
 

@@ -44,6 +44,15 @@ public static class Game
         Run("scene " + scene);
     }
 
+    /// <summary>Cloud saves in a new folder (the static constructor, run first, leaves them in memory).</summary>
+    public static string UseCloudFolder()
+    {
+        string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "cloud-" + Guid.NewGuid().ToString("N"));
+        System.IO.Directory.CreateDirectory(folder);
+        Environment.SetEnvironmentVariable("CLOUD_SAVES", folder);
+        return folder;
+    }
+
     public static string Run(params string[] lines)
     {
         string output = "";
@@ -82,6 +91,16 @@ public static class Game
         float tan = (float)Math.Tan(cam.fieldOfView * Math.PI / 360.0);
         float aspect = Screen.width / (float)Screen.height;
         return new Vector2((q.x / (q.z * tan * aspect) + 1) / 2 * Screen.width, (q.y / (q.z * tan) + 1) / 2 * Screen.height);
+    }
+
+    /// <summary>
+    /// Up, left, down, then right across its own mark: the ball dies. The sea enemies are put in
+    /// the far corner first, so that none of them ends the run sooner.
+    /// </summary>
+    public static void RunIntoOwnMark()
+    {
+        foreach (GameObject e in GameObject.FindGameObjectsWithTag("Sea_enemy")) e.transform.position = new Vector3(33, 0.35f, 23);
+        Run("key UpArrow", "wait 0.6", "key LeftArrow", "wait 0.4", "key DownArrow", "wait 0.25", "key RightArrow", "wait 0.6");
     }
 
     public static void NoExceptions() => Assert.True(Exceptions.Count == 0, string.Join("\n", Exceptions));

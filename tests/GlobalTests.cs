@@ -13,7 +13,8 @@ public class GlobalTests
     {
         Game.Start(7, () => { LevelTests.FastBall(); PlayerPrefs.SetInt("Lifes", 3); });
         Game.Resume();
-        Game.Run("key UpArrow", "wait 0.6", "key LeftArrow", "wait 0.4", "key DownArrow", "wait 0.25", "key RightArrow", "wait 1", "wait 2");
+        Game.RunIntoOwnMark();
+        Game.Run("wait 2.5");
         Game.Cut(5);
         foreach (string key in new[] { "S distance", "S cut off", "S lost lifes" })
         {

@@ -70,12 +70,6 @@ public class LevelTests
 
 public class LivesTests
 {
-    /// <summary>Up, left, down, then right across its own mark: the ball dies.</summary>
-    static void RunIntoOwnMark()
-    {
-        Game.Run("key UpArrow", "wait 0.6", "key LeftArrow", "wait 0.4", "key DownArrow", "wait 0.25", "key RightArrow", "wait 0.6");
-    }
-
     static string Lives() => Game.Run("text Text and sprites/Lifes").Trim();
 
     [Fact]
@@ -83,7 +77,7 @@ public class LivesTests
     {
         Game.Start(7, () => { PlayerPrefs.SetInt("Tutorial joystick", 1); PlayerPrefs.SetInt("Speed", 8); PlayerPrefs.SetInt("Lifes", 2); });
         Game.Resume();
-        RunIntoOwnMark();
+        Game.RunIntoOwnMark();
         Game.Run("wait 0.5");
         Assert.Equal("x 1", Lives());
         Assert.Empty(GameObject.FindGameObjectsWithTag("Mark"));
@@ -92,7 +86,7 @@ public class LivesTests
         Game.Run("wait 2");
         Assert.False(Game.Find("Player/Shield").activeSelf);
 
-        RunIntoOwnMark();
+        Game.RunIntoOwnMark();
         Assert.True(Game.Find("Text and sprites/Canvas/Last chance window").activeSelf);
         Assert.Equal(0f, Time.timeScale);
         Game.Run("log", "click Text and sprites/Canvas/Last chance window/Play button");
@@ -103,7 +97,7 @@ public class LivesTests
         Assert.Equal(1f, Time.timeScale);
 
         Game.Run("wait 2");
-        RunIntoOwnMark();
+        Game.RunIntoOwnMark();
         Assert.True(Game.Find("Text and sprites/Win or lose").activeSelf);
         Assert.Equal("Game over", Game.Run("text Text and sprites/Win or lose/Title").Trim());
         Game.NoExceptions();
@@ -114,7 +108,7 @@ public class LivesTests
     {
         Game.Start(7, () => { PlayerPrefs.SetInt("Tutorial joystick", 1); PlayerPrefs.SetInt("Speed", 8); PlayerPrefs.SetInt("Lifes", 1); }, ("ADS", "off"));
         Game.Resume();
-        RunIntoOwnMark();
+        Game.RunIntoOwnMark();
         Assert.Equal("not clickable Text and sprites/Canvas/Last chance window/Play button",
             Game.Run("click Text and sprites/Canvas/Last chance window/Play button").Trim());
         Game.Run("wait 5.5");

@@ -39,7 +39,8 @@ public class ServiceTests
     {
         Game.Start(7, () => { PlayerPrefs.SetInt("Tutorial joystick", 1); PlayerPrefs.SetInt("Lifes", 1); PlayerPrefs.SetInt("Speed", 8); });
         Game.Resume();
-        Game.Run("key UpArrow", "wait 0.6", "key LeftArrow", "wait 0.4", "key DownArrow", "wait 0.25", "key RightArrow", "wait 0.6", "key Escape");
+        Game.RunIntoOwnMark();
+        Game.Run("key Escape");
         Assert.Equal(1, PlayerPrefs.GetInt("Ads score"));
         Game.Run("log", "click Text and sprites/Win or lose/Restart button");
         Assert.DoesNotContain("ad video", Game.Run("log"));
@@ -54,8 +55,7 @@ public class ServiceTests
     [Fact]
     public void PlayGamesSignsInReportsAchievementsAndScoresAndKeepsTheCloudCopyWithMoreProgress()
     {
-        string folder = Path.Combine(Path.GetTempPath(), "cloud-" + Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("CLOUD_SAVES", folder);
+        string folder = Game.UseCloudFolder();
         try
         {
             Game.Start(0, () => { PlayerPrefs.SetInt("Tactum downloaded", -1); PlayerPrefs.SetInt("StarsOfLevel1", 3); });

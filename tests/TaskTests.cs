@@ -39,7 +39,8 @@ public class TaskTests
         Game.Resume();
         for (int i = 0; i < 2; i++)
         {
-            Game.Run("key UpArrow", "wait 0.6", "key LeftArrow", "wait 0.4", "key DownArrow", "wait 0.25", "key RightArrow", "wait 0.6", "wait 2.5");
+            Game.RunIntoOwnMark();
+            Game.Run("wait 2.5");
         }
         Assert.Equal("2/1", Progress(First));
         Assert.Equal("failed", Status(First));
