@@ -286,12 +286,7 @@ public static class Scenes
         ls.buttonPress = Clip("button press");
         ls.fullStar = Art("full star");
 
-        sounds.spriteMusic = Art("music");
-        sounds.spriteNoMusic = Art("no music");
-        sounds.spriteSound = Art("sound");
-        sounds.spriteNoSound = Art("no sound");
-        sounds.musicButton = musicButton;
-        sounds.soundButton = soundButton;
+        SoundButtons(sounds, musicButton, soundButton);
 
         translator.staticText = statics.ToArray();
         translator.staticTextMesh = new TextMesh[0];
@@ -302,6 +297,16 @@ public static class Scenes
         scaler.smallKoefObjects = new[] { achievements.gameObject, leaderboard.gameObject };
         scaler.levelsButton = levelsButton;
         scaler.endlessButton = endlessButton;
+    }
+
+    static void SoundButtons(Sounds sounds, GameObject musicButton, GameObject soundButton)
+    {
+        sounds.spriteMusic = Art("music");
+        sounds.spriteNoMusic = Art("no music");
+        sounds.spriteSound = Art("sound");
+        sounds.spriteNoSound = Art("no sound");
+        sounds.musicButton = musicButton;
+        sounds.soundButton = soundButton;
     }
 
     static GameObject Panel(string name, Transform parent, Menu menu)
@@ -410,12 +415,8 @@ public static class Scenes
         GameObject musicAndSfx = UI("Music and SFX", c);
         Canvas sfxCanvas = Add<Canvas>(musicAndSfx);
         Sounds sounds = Add<Sounds>(musicAndSfx);
-        sounds.musicButton = Btn("Music button", musicAndSfx.transform, sounds.clickMusic).gameObject;
-        sounds.soundButton = Btn("Sound button", musicAndSfx.transform, sounds.clickSound).gameObject;
-        sounds.spriteMusic = Art("music");
-        sounds.spriteNoMusic = Art("no music");
-        sounds.spriteSound = Art("sound");
-        sounds.spriteNoSound = Art("no sound");
+        SoundButtons(sounds, Btn("Music button", musicAndSfx.transform, sounds.clickMusic).gameObject,
+            Btn("Sound button", musicAndSfx.transform, sounds.clickSound).gameObject);
 
         GameObject winOrLose = UI("Win or lose", ts, false);
         display.title = Mesh("Title", winOrLose.transform).gameObject;
