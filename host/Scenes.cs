@@ -689,7 +689,7 @@ public static class Scenes
     /// <summary>Sea cells for enemies, outside the level's starting shapes.</summary>
     static List<Vector2> FreeCells(InitialFieldData data, int level)
     {
-        var candidates = new[] { (16, 20), (10, 12), (14, 28), (6, 6), (18, 8), (4, 26), (8, 18), (20, 30), (12, 4) };
+        var candidates = new[] { (4, 26), (16, 20), (10, 12), (14, 28), (6, 6), (18, 8), (4, 26), (8, 18), (20, 30), (12, 4) };
         ArrayList corners = data?.getCoordsOfTemplates(level - 1 + LevelSelect.endlessLevelsNum);
         bool Covered(int row, int col)
         {

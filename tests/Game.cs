@@ -94,13 +94,15 @@ public static class Game
     }
 
     /// <summary>
-    /// Up, left, down, then right across its own mark: the ball dies. The sea enemies are put in
-    /// the far corner first, so that none of them ends the run sooner.
+    /// Into the sea, left, back, then right across its own mark: the ball dies. The sea enemies
+    /// are put in the far corner first, so that none of them ends the run sooner.
     /// </summary>
     public static void RunIntoOwnMark()
     {
-        foreach (GameObject e in GameObject.FindGameObjectsWithTag("Sea_enemy")) e.transform.position = new Vector3(33, 0.35f, 23);
-        Run("key UpArrow", "wait 0.6", "key LeftArrow", "wait 0.4", "key DownArrow", "wait 0.25", "key RightArrow", "wait 0.6");
+        bool bottom = Ball.z < 15;
+        foreach (GameObject e in GameObject.FindGameObjectsWithTag("Sea_enemy")) e.transform.position = new Vector3(33, 0.35f, bottom ? 23 : 7);
+        string away = bottom ? "UpArrow" : "DownArrow", back = bottom ? "DownArrow" : "UpArrow";
+        Run("key " + away, "wait 0.6", "key LeftArrow", "wait 0.4", "key " + back, "wait 0.25", "key RightArrow", "wait 0.6");
     }
 
     public static void NoExceptions() => Assert.True(Exceptions.Count == 0, string.Join("\n", Exceptions));
