@@ -28,15 +28,18 @@ public class BonusTests
     }
 
     [Fact]
-    public void CapturesDropBonusesByLuck()
+    public void ABigCaptureDropsABonusByLuck()
     {
-        Game.Start(7, () => { PlayerPrefs.SetInt("Tutorial joystick", 1); PlayerPrefs.SetInt("Speed", 8); PlayerPrefs.SetInt("Luck", 5); PlayerPrefs.SetInt("Lifes", 9); });
+        Game.Start(7, () => { PlayerPrefs.SetInt("Tutorial joystick", 1); PlayerPrefs.SetInt("Speed", 8); PlayerPrefs.SetInt("Luck", 5); });
         Game.Resume();
-        for (int i = 0; i < 15 && GameObject.FindGameObjectsWithTag("Bonus").Length == 0 && !Game.Find("Text and sprites/Win or lose").activeSelf; i++)
-        {
-            float enemy = GameObject.FindGameObjectsWithTag("Sea_enemy")[0].transform.position.x;
-            Game.Cut(enemy > 20 ? Mathf.Round(enemy - 3) : Mathf.Round(enemy + 3));
-        }
+        Game.Run("key RightArrow");
+        Game.Frames(() => Game.Ball.x >= 25.9f, 3);
+        GameObject.FindGameObjectsWithTag("Sea_enemy")[0].transform.position = new Vector3(35.5f, 0.35f, 15);
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Bonus"));
+        Game.Run("key UpArrow");
+        Game.Frames(() => Game.Ball.z > 26.8f, 4);
+        // With luck 5 the chance is 30 + (gain - 10) * 1.5, over 99 for a gain of more than 56%.
+        Assert.InRange(Game.Get<Display>("Text and sprites").getProgress(), 66, 79);
         Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Bonus"));
         Game.NoExceptions();
     }

@@ -47,6 +47,7 @@ public class TaskTests
         // A small loop from the top border into the red zone, rows 2-7 and columns 14-18.
         Game.Run("key LeftArrow", "wait 2.5", "key UpArrow", "wait 3", "key RightArrow");
         Game.Frames(() => Game.Ball.x > 19.9f, 5);
+        foreach (GameObject e in GameObject.FindGameObjectsWithTag("Sea_enemy")) e.transform.position = new Vector3(8, 0.35f, 6);
         Game.Run("key DownArrow", "wait 0.5", "key RightArrow", "wait 0.2", "key UpArrow", "wait 1");
         Assert.Equal("failed", Status(Second));
         Game.NoExceptions();
