@@ -12,12 +12,10 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public bool useGravity;
-        public bool isKinematic;
     }
 
     public class Collider : Component
     {
-        public bool enabled = true;
         public bool isTrigger;
         internal virtual (Vector3 min, Vector3 max) Bounds() => (transform.position, transform.position);
     }
@@ -44,7 +42,6 @@ namespace UnityEngine
     public struct ContactPoint
     {
         public Vector3 normal;
-        public Vector3 point;
     }
 
     public class Collision
@@ -62,8 +59,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public float distance;
-        public Vector3 point;
     }
 
     public static class Physics
@@ -83,7 +78,7 @@ namespace UnityEngine
         internal static void Clear() => touching.Clear();
 
         static List<Collider> Active() => Engine.objects.Where(o => o.activeInHierarchy)
-            .SelectMany(o => o.components.OfType<Collider>()).Where(c => c.enabled).ToList();
+            .SelectMany(o => o.components.OfType<Collider>()).ToList();
 
         /// <summary>Overlap depth on each axis, or null when the boxes do not overlap.</summary>
         static Vector3? Overlap((Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b)
@@ -111,7 +106,6 @@ namespace UnityEngine
         {
             foreach (Rigidbody rb in Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Rigidbody>()).ToList())
             {
-                if (rb.isKinematic) continue;
                 if (rb.useGravity) rb.velocity = rb.velocity + new Vector3(0, -9.81f * dt, 0);
                 rb.transform.position = rb.transform.position + rb.velocity * dt;
             }
@@ -141,7 +135,7 @@ namespace UnityEngine
                     bool fresh = !touching.Contains((a, b));
                     if (fresh && (other != null || kinds.Add((b.gameObject.layer, b.gameObject.tag))))
                         events.Add((a, b, normal));
-                    if (other == null && !a.isTrigger && !b.isTrigger && !body.isKinematic)
+                    if (other == null && !a.isTrigger && !b.isTrigger)
                     {
                         float push = normal.x != 0 ? depth.Value.x : normal.y != 0 ? depth.Value.y : depth.Value.z;
                         a.transform.position = a.transform.position + normal * push;
@@ -190,7 +184,7 @@ namespace UnityEngine
                 }
                 if (miss || near > best) continue;
                 best = near;
-                hitInfo = new RaycastHit { collider = c, distance = near, point = ray.origin + ray.direction * near };
+                hitInfo = new RaycastHit { collider = c };
             }
             return hitInfo.collider != null;
         }
