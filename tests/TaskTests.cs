@@ -52,4 +52,25 @@ public class TaskTests
         Assert.Equal("failed", Status(Second));
         Game.NoExceptions();
     }
+
+    [Fact]
+    public void AZoneTaskIsCompletedOnceTheWholeZoneIsLand()
+    {
+        Game.Start(7, () => { PlayerPrefs.SetInt("Tutorial joystick", 1); PlayerPrefs.SetInt("Speed", 8); });
+        Assert.Equal("warning", Status(Second));
+        Assert.Equal("yellow zone", Game.Get<SpriteRenderer>(Second + "/Zone").sprite.name);
+        Game.Resume();
+        GameObject.FindGameObjectsWithTag("Sea_enemy")[0].transform.position = new Vector3(8, 0.35f, 24);
+        // Around the zone, rows 15-22 and columns 12-20: up column 11, along row 14, down column 21.
+        Game.Run("key LeftArrow");
+        Game.Frames(() => Game.Ball.x <= 15.1f, 3);
+        Game.Run("key UpArrow");
+        Game.Frames(() => Game.Ball.z >= 12, 3);
+        Game.Run("key RightArrow");
+        Game.Frames(() => Game.Ball.x >= 24.9f, 3);
+        Game.Run("key DownArrow");
+        Game.Frames(() => Game.Ball.z < 3.2f, 3);
+        Assert.Equal("completed", Status(Second));
+        Game.NoExceptions();
+    }
 }
