@@ -379,7 +379,7 @@ public static class Scenes
         GameObject pauseMenu = UI("Pause menu", c);
         GameObject startButtons = UI("Start buttons", pauseMenu.transform);
         Btn("Play button", startButtons.transform, pause.clickPlay);
-        Button startSettings = Btn("Control settings button", startButtons.transform, pause.clickSettings);
+        Btn("Control settings button", startButtons.transform, pause.clickSettings);
         Btn("Menu button", startButtons.transform, ls.loadMenu);
         GameObject pauseButtons = UI("Pause buttons", pauseMenu.transform, false);
         Btn("Play button", pauseButtons.transform, pause.clickPlay);
@@ -647,7 +647,7 @@ public static class Scenes
         cs.slider = slider;
         cs.joystickSettings = joystickSettings;
         cs.settings = controlSettings;
-        Button swipe = Btn("Swipe button", controlSettings.transform, cs.swipeChoose, () => pc.setTypeControl("Swipe"));
+        Btn("Swipe button", controlSettings.transform, cs.swipeChoose, () => pc.setTypeControl("Swipe"));
         Button joystickButton = Btn("Joystick button", controlSettings.transform, cs.activateJoystickSettings);
         Add<Animator>(joystickButton.gameObject);
         Btn("OK button", joystickSettings.transform, cs.clickOk, () => pc.setTypeControl("Joystick"));
@@ -679,7 +679,6 @@ public static class Scenes
             tutorial.sea = Mat("highlighted sea");
             tutorial.land = Mat("highlighted land");
             tutorial.enemy = Mat("highlighted enemy");
-            Add<Animator>(startSettings.gameObject);
             tutorial.csButton = pauseSettings.gameObject;
             Add<Animator>(pauseSettings.gameObject);
             tutorial.joystickButton = joystickButton.gameObject;
@@ -689,7 +688,7 @@ public static class Scenes
     /// <summary>Sea cells for enemies, outside the level's starting shapes.</summary>
     static List<Vector2> FreeCells(InitialFieldData data, int level)
     {
-        var candidates = new[] { (4, 26), (16, 20), (10, 12), (14, 28), (6, 6), (18, 8), (4, 26), (8, 18), (20, 30), (12, 4) };
+        var candidates = new[] { (4, 26), (16, 20), (10, 12), (14, 28), (6, 6), (18, 8), (8, 18), (20, 30), (12, 4) };
         ArrayList corners = data?.getCoordsOfTemplates(level - 1 + LevelSelect.endlessLevelsNum);
         bool Covered(int row, int col)
         {

@@ -40,12 +40,7 @@ public class EndlessTests
         Game.Start(1, Profile);
         Game.Resume();
         Enemy enemy = GameObject.FindGameObjectsWithTag("Sea_enemy")[0].GetComponent<Enemy>();
-        for (int i = 0; i < 40 && Score.getMultiplier() == 1f; i++)
-        {
-            var sea = GameObject.FindGameObjectsWithTag("Field").Select(t => t.transform.position.x).ToList();
-            float x = enemy.transform.position.x, left = x - 2.5f, right = x + 2.5f;
-            Game.Cut(sea.Count(s => s > right) >= sea.Count(s => s < left) ? Mathf.Round(right) : Mathf.Round(left));
-        }
+        Game.CutBesideEnemies(() => Score.getMultiplier() != 1f);
         Assert.Equal(1.1f, Score.getMultiplier());
         Assert.StartsWith("+ ", Game.Run("text Text and sprites/Time bonus"));
         Assert.Contains("(time bonus)", Game.Run("text Text and sprites/Time bonus"));

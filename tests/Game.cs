@@ -2,6 +2,7 @@
 // memory, and drives the host's scenes with its typed commands, as a player would.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -91,6 +92,18 @@ public static class Game
         float tan = (float)Math.Tan(cam.fieldOfView * Math.PI / 360.0);
         float aspect = Screen.width / (float)Screen.height;
         return new Vector2((q.x / (q.z * tan * aspect) + 1) / 2 * Screen.width, (q.y / (q.z * tan) + 1) / 2 * Screen.height);
+    }
+
+    /// <summary>Cuts the sea beside the sea enemies, on the side with more sea, until done (40 cuts at most).</summary>
+    public static void CutBesideEnemies(Func<bool> done)
+    {
+        for (int i = 0; i < 40 && !done(); i++)
+        {
+            var sea = GameObject.FindGameObjectsWithTag("Field").Select(t => t.transform.position.x).ToList();
+            var enemies = GameObject.FindGameObjectsWithTag("Sea_enemy").Select(e => e.transform.position.x).ToList();
+            float left = enemies.Min() - 2.5f, right = enemies.Max() + 2.5f;
+            Cut(sea.Count(x => x > right) >= sea.Count(x => x < left) ? Mathf.Round(right) : Mathf.Round(left));
+        }
     }
 
     /// <summary>

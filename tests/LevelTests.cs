@@ -14,17 +14,7 @@ public class LevelTests
         PlayerPrefs.SetInt("Lifes", 9);
     }
 
-    /// <summary>Cuts the sea beside the enemies, on the side with more sea, until the level is won.</summary>
-    internal static void WinByCuts()
-    {
-        for (int i = 0; i < 40 && !Game.Find("Text and sprites/Win or lose").activeSelf; i++)
-        {
-            var sea = GameObject.FindGameObjectsWithTag("Field").Select(t => t.transform.position.x).ToList();
-            var enemies = GameObject.FindGameObjectsWithTag("Sea_enemy").Select(e => e.transform.position.x).ToList();
-            float left = enemies.Min() - 2.5f, right = enemies.Max() + 2.5f;
-            Game.Cut(sea.Count(x => x > right) >= sea.Count(x => x < left) ? Mathf.Round(right) : Mathf.Round(left));
-        }
-    }
+    internal static void WinByCuts() => Game.CutBesideEnemies(() => Game.Find("Text and sprites/Win or lose").activeSelf);
 
     static readonly int[] starCoinsOfLevel2 = { 0, 60, 80, 100 };
 
