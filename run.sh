@@ -1,10 +1,11 @@
 #!/usr/bin/env bash
 # Starts the game: the time service replacement, then the host from scene 0 with the typed
-# commands of SCRIPT (or standard input); stops the service at the end.
+# commands of SCRIPT (or standard input); stops the service at the end. The builds ignore PLATFORM,
+# which MSBuild would take for its Platform; the game reads it.
 set -u
 cd "$(dirname "$0")"
-dotnet build host/Host.csproj -v q -nologo > .build.log 2>&1 || { cat .build.log; exit 1; }
-dotnet build stubs/TimeServer/TimeServer.csproj -v q -nologo >> .build.log 2>&1 || { cat .build.log; exit 1; }
+dotnet build host/Host.csproj -p:Platform=AnyCPU -v q -nologo > .build.log 2>&1 || { cat .build.log; exit 1; }
+dotnet build stubs/TimeServer/TimeServer.csproj -p:Platform=AnyCPU -v q -nologo >> .build.log 2>&1 || { cat .build.log; exit 1; }
 mkdir -p .run
 PORT=${TIME_PORT:-8642}
 dotnet stubs/TimeServer/bin/Debug/net10.0/TimeServer.dll "$PORT" > /dev/null &

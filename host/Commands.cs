@@ -128,7 +128,13 @@ public static class Commands
                 string state = go.activeInHierarchy ? "active" : "inactive";
                 Button b = go.GetComponent<Button>();
                 if (b != null) state += b.interactable ? ", interactable" : ", not interactable";
-                if (go.transform is RectTransform r) state += " at " + r.anchoredPosition3D;
+                if (go.transform is RectTransform r) state += " at " + r.anchoredPosition3D + ", size " + r.sizeDelta;
+                if (go.GetComponent<Image>() is Image i) state += ", sprite " + (i.sprite?.name ?? "none") + " " + i.color;
+                if (go.GetComponent<Text>() is Text t) state += ", text " + t.color + " size " + t.fontSize;
+                if (go.GetComponent<AudioSource>()?.mute == true) state += ", muted";
+                if (go.GetComponent<Camera>() is Camera c) state += ", field of view " + c.fieldOfView.ToString("0.00", CultureInfo.InvariantCulture);
+                if (go.GetComponent<Renderer>() is Renderer m) state += ", material " + (m.material?.name ?? "none");
+                if (go.GetComponent<Animator>() is Animator a && a.state != "") state += ", state " + a.state;
                 return state;
             }
             case "show": return Show();

@@ -291,7 +291,7 @@ public static class Scenes
         translator.staticText = statics.ToArray();
         translator.staticTextMesh = new TextMesh[0];
 
-        foreach (GameObject b in new[] { levelsButton, endlessButton, upgradesButton, statisticsButton })
+        foreach (GameObject b in new[] { levelsButton, endlessButton, upgradesButton, statisticsButton, achievements.gameObject, leaderboard.gameObject })
             b.GetComponent<RectTransform>().sizeDelta = new Vector2(200, 200);
         scaler.highKoefObjects = new[] { upgradesButton, statisticsButton };
         scaler.smallKoefObjects = new[] { achievements.gameObject, leaderboard.gameObject };
