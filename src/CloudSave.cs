@@ -201,7 +201,9 @@ public class CloudSave : MonoBehaviour {
 
         string[] wqeqe = cloudData.Split(new char[] { '_' });
 
-        // Fields 0 and 5 are encoded strings; a "?" in either makes the decode and parse fail.
+        // Fields 0 and 5 are encoded strings; a "?" (no key when saved) counts as a missing local key.
+        if (wqeqe[0] == "?") { wqeqe[0] = Encryption.Encode("250", Encryption.key); }
+        if (wqeqe[5] == "?") { wqeqe[5] = Encryption.Encode("250", Encryption.key); }
         if (int.Parse(Encryption.Decode(wqeqe[0], Encryption.key)) > int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins", Encryption.Encode("250", Encryption.key)), Encryption.key))) {
             return true;
         } else if (int.Parse(Encryption.Decode(wqeqe[0], Encryption.key)) == int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins", Encryption.Encode("250", Encryption.key)), Encryption.key))) {
@@ -221,6 +223,10 @@ public class CloudSave : MonoBehaviour {
     private static bool CompareData(string originalData, string unmergedData) {
         string[] original = originalData.Split(new char[] { '_' });
         string[] unmerged = unmergedData.Split(new char[] { '_' });
+        foreach (string[] copy in new string[][] { original, unmerged }) {
+            if (copy[0] == "?") { copy[0] = Encryption.Encode("250", Encryption.key); }
+            if (copy[5] == "?") { copy[5] = Encryption.Encode("250", Encryption.key); }
+        }
 
         if (int.Parse(Encryption.Decode(original[0], Encryption.key)) > int.Parse(Encryption.Decode(unmerged[0], Encryption.key))) {
             return true;

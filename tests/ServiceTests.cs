@@ -126,4 +126,41 @@ public class ServiceTests
             Directory.Delete(folder, true);
         }
     }
+
+    [Fact]
+    public void ANewPlayersCloudCopyWithoutCoinsLetsTheNextMenuReportAndLosesAConflictToMoreCoins()
+    {
+        string folder = Game.UseCloudFolder();
+        try
+        {
+            Game.Start(0, () => PlayerPrefs.SetInt("Speed", 8), ("ANDROID_PACKAGES", "com.google.android.play.games"));
+            Game.Run("click Canvas/Levels button", "wait 1", "click Canvas/Levels/Grid/Level 1", "wait 1");
+            Game.Resume();
+            Game.RunIntoOwnMark();
+            Game.Run("wait 2.5");
+            Game.RunIntoOwnMark();
+            Assert.True(Game.Find("Text and sprites/Canvas/Last chance window").activeSelf);
+            Game.Run("wait 5.5", "click Text and sprites/Win or lose/Menu button", "wait 0.5", "log", "scene 0", "wait 0.5");
+            string log = Game.Run("log");
+            Assert.Contains("score LEADERBOARD_BEST_STAR_COLLECTORS_ID 0", log);
+            Assert.Contains("score LEADERBOARD_KINGS_OF_THE_ENDLESS_MODE_ID 0", log);
+
+            string fresh = File.ReadAllText(Path.Combine(folder, "Cloud"));
+            Assert.StartsWith("?_", fresh);
+            string richer = Encryption.Encode("9000", Encryption.key) + fresh.Substring(1);
+            foreach (var (original, unmerged) in new[] { (fresh, richer), (richer, fresh) })
+            {
+                File.WriteAllText(Path.Combine(folder, "Cloud"), original);
+                File.WriteAllText(Path.Combine(folder, "Cloud.unmerged"), unmerged);
+                Game.Run("scene 0", "wait 0.2");
+                Assert.Equal(richer, File.ReadAllText(Path.Combine(folder, "Cloud")));
+            }
+            Game.NoExceptions();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("CLOUD_SAVES", null);
+            Directory.Delete(folder, true);
+        }
+    }
 }
