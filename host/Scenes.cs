@@ -685,23 +685,27 @@ public static class Scenes
         }
     }
 
-    /// <summary>Sea cells for enemies, outside the level's starting shapes.</summary>
+    /// <summary>
+    /// Sea cells for enemies, outside the level's starting shapes (the inside of a frame is sea):
+    /// the fixed candidates first, then every fourth cell of the grid.
+    /// </summary>
     static List<Vector2> FreeCells(InitialFieldData data, int level)
     {
-        var candidates = new[] { (4, 26), (16, 20), (10, 12), (14, 28), (6, 6), (18, 8), (8, 18), (20, 30), (12, 4) };
+        var candidates = new[] { (4, 26), (16, 20), (10, 12), (14, 28), (6, 6), (18, 8), (8, 18), (20, 30), (12, 4) }
+            .Concat(from row in Enumerable.Range(0, 6) from col in Enumerable.Range(0, 9) select (4 * row, 4 * col)).Distinct();
         ArrayList corners = data?.getCoordsOfTemplates(level - 1 + LevelSelect.endlessLevelsNum);
+        ArrayList shapes = data?.getTemplates(level - 1 + LevelSelect.endlessLevelsNum);
         bool Covered(int row, int col)
         {
             for (int i = 0; corners != null && i + 1 < corners.Count; i += 2)
             {
                 Vector2 a = (Vector2)corners[i], b = (Vector2)corners[i + 1];
-                if (row >= a.x - 1 && row <= b.x + 1 && col >= a.y - 1 && col <= b.y + 1) return true;
+                bool insideFrame = (int)shapes[i / 2] == 0 && row >= a.x + 2 && row <= b.x - 2 && col >= a.y + 2 && col <= b.y - 2;
+                if (!insideFrame && row >= a.x - 1 && row <= b.x + 1 && col >= a.y - 1 && col <= b.y + 1) return true;
             }
             return false;
         }
-        var cells = candidates.Where(p => !Covered(p.Item1, p.Item2)).Select(p => new Vector2(4 + p.Item2, 26 - p.Item1)).ToList();
-        if (cells.Count == 0) cells.Add(new Vector2(20, 15));
-        return cells;
+        return candidates.Where(p => !Covered(p.Item1, p.Item2)).Select(p => new Vector2(4 + p.Item2, 26 - p.Item1)).ToList();
     }
 
     static Enemy MakeEnemy(Kind kind, Vector2 at, int number, Canvas sfx, Canvas pause, PlayerController pc, FieldManager fm, GameObject spike)

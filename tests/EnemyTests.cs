@@ -42,6 +42,22 @@ public class EnemyTests
     }
 
     [Fact]
+    public void ASeaEnemyReversesBothDirectionsInACorner()
+    {
+        Game.Start(15);
+        Game.Resume();
+        global::Enemy enemy = GameObject.FindGameObjectsWithTag("Sea_enemy")[0].GetComponent<global::Enemy>();
+        global::Enemy.Vector dir = enemy.getDir();
+        bool left = dir == global::Enemy.Vector.UpLeft || dir == global::Enemy.Vector.DownLeft;
+        bool down = dir == global::Enemy.Vector.DownLeft || dir == global::Enemy.Vector.DownRight;
+        enemy.transform.position = new Vector3(left ? 4 : 36, 0.35f, down ? 4 : 26);
+        Game.Run("wait 0.3");
+        Assert.Equal(left ? (down ? global::Enemy.Vector.UpRight : global::Enemy.Vector.DownRight)
+            : (down ? global::Enemy.Vector.UpLeft : global::Enemy.Vector.DownLeft), enemy.getDir());
+        Game.NoExceptions();
+    }
+
+    [Fact]
     public void LandEnemiesMoveOnLandOnly()
     {
         Game.Start(9);

@@ -1,4 +1,5 @@
 // Each kind of scene loads through the host's builders and plays a little with no exception.
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -40,6 +41,20 @@ public class HostTests
         Game.Run("wait 1");
         if (scene > 0) Game.Run("click Text and sprites/Canvas/Pause menu/Start buttons/Play button");
         Game.Run("wait 4");
+        Game.NoExceptions();
+    }
+
+    [Fact]
+    public void EveryLevelStartsEachSeaEnemyOnItsOwnSeaCell()
+    {
+        for (int scene = 6; scene <= 45; scene++)
+        {
+            Game.Start(scene);
+            var cells = GameObject.FindGameObjectsWithTag("Sea_enemy").Select(e => e.transform.position).ToList();
+            Assert.Equal(cells.Count, cells.Select(p => (Mathf.Round(p.x), Mathf.Round(p.z))).Distinct().Count());
+            foreach (Vector3 p in cells)
+                Assert.True(Game.Get<FieldManager>("Field Controller").getPiece(p.x, p.z).tag == "Field", "level " + (scene - 5) + ": " + p);
+        }
         Game.NoExceptions();
     }
 }

@@ -20,7 +20,11 @@ public class TaskTests
         Assert.Equal("0/8", Progress(Second));
         Assert.Equal(green, Colour(First));
         Game.Resume();
-        Game.Cut(6);
+        // Across the sea between the bottom border and the frame, onto the frame's side.
+        Game.Run("key LeftArrow");
+        Game.Frames(() => Game.Ball.x < 6.2f, 8);
+        Game.Run("key UpArrow");
+        Game.Frames(() => Game.Ball.z > 7, 5);
         Assert.Equal("1/8", Progress(Second));
         Game.Frames(() => Progress(First) == "25/25", 30);
         Assert.Equal(green, Colour(First));

@@ -120,9 +120,10 @@ namespace UnityEngine
             {
                 Rigidbody body = bodies[a];
                 if (body == null) continue;
-                // A body meets many tiles at once; one new contact per kind of object a step
-                // keeps a flat wall of tiles from reflecting it twice.
-                var kinds = new HashSet<(int, string)>();
+                // A body meets many tiles at once; one new contact per kind of object and normal
+                // axis a step keeps a flat wall of tiles from reflecting it twice, while a corner
+                // still reflects it on both axes.
+                var kinds = new HashSet<(int, string, Vector3)>();
                 foreach (Collider b in all)
                 {
                     if (b.gameObject == a.gameObject || Ignored(a, b)) continue;
@@ -133,7 +134,7 @@ namespace UnityEngine
                     Vector3 normal = Normal(depth.Value, bounds[a], bounds[b], !body.useGravity);
                     now.Add((a, b));
                     bool fresh = !touching.Contains((a, b));
-                    if (fresh && (other != null || kinds.Add((b.gameObject.layer, b.gameObject.tag))))
+                    if (fresh && (other != null || kinds.Add((b.gameObject.layer, b.gameObject.tag, Vector3.Scale(normal, normal)))))
                         events.Add((a, b, normal));
                     if (other == null && !a.isTrigger && !b.isTrigger)
                     {
