@@ -199,11 +199,8 @@ public class CloudSave : MonoBehaviour {
             return false;
         }
 
-        string[] wqeqe = cloudData.Split(new char[] { '_' });
+        string[] wqeqe = SplitForCompare(cloudData);
 
-        // Fields 0 and 5 are encoded strings; a "?" (no key when saved) counts as a missing local key.
-        if (wqeqe[0] == "?") { wqeqe[0] = Encryption.Encode("250", Encryption.key); }
-        if (wqeqe[5] == "?") { wqeqe[5] = Encryption.Encode("250", Encryption.key); }
         if (int.Parse(Encryption.Decode(wqeqe[0], Encryption.key)) > int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins", Encryption.Encode("250", Encryption.key)), Encryption.key))) {
             return true;
         } else if (int.Parse(Encryption.Decode(wqeqe[0], Encryption.key)) == int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins", Encryption.Encode("250", Encryption.key)), Encryption.key))) {
@@ -221,12 +218,8 @@ public class CloudSave : MonoBehaviour {
     /// Unlike the cloud-versus-local check, equal distance here still favours the original copy.
     /// </summary>
     private static bool CompareData(string originalData, string unmergedData) {
-        string[] original = originalData.Split(new char[] { '_' });
-        string[] unmerged = unmergedData.Split(new char[] { '_' });
-        foreach (string[] copy in new string[][] { original, unmerged }) {
-            if (copy[0] == "?") { copy[0] = Encryption.Encode("250", Encryption.key); }
-            if (copy[5] == "?") { copy[5] = Encryption.Encode("250", Encryption.key); }
-        }
+        string[] original = SplitForCompare(originalData);
+        string[] unmerged = SplitForCompare(unmergedData);
 
         if (int.Parse(Encryption.Decode(original[0], Encryption.key)) > int.Parse(Encryption.Decode(unmerged[0], Encryption.key))) {
             return true;
@@ -239,6 +232,17 @@ public class CloudSave : MonoBehaviour {
         } else {
             return false;
         }
+    }
+
+    /// <summary>
+    /// The fields of a copy. Fields 0 and 5 are encoded strings; a "?" (no key when the copy was
+    /// saved) counts as a missing local key does, an encoded 250.
+    /// </summary>
+    private static string[] SplitForCompare(string data) {
+        string[] fields = data.Split(new char[] { '_' });
+        if (fields[0] == "?") { fields[0] = Encryption.Encode("250", Encryption.key); }
+        if (fields[5] == "?") { fields[5] = Encryption.Encode("250", Encryption.key); }
+        return fields;
     }
 
     /// <summary>
