@@ -45,13 +45,24 @@ public static class Game
         Run("scene " + scene);
     }
 
-    /// <summary>Cloud saves in a new folder (the static constructor, run first, leaves them in memory).</summary>
-    public static string UseCloudFolder()
+    /// <summary>
+    /// Runs a test with cloud saves in a new folder, then deletes it and leaves them in memory again,
+    /// as the static constructor does.
+    /// </summary>
+    public static void InCloudFolder(Action<string> test)
     {
         string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "cloud-" + Guid.NewGuid().ToString("N"));
         System.IO.Directory.CreateDirectory(folder);
         Environment.SetEnvironmentVariable("CLOUD_SAVES", folder);
-        return folder;
+        try
+        {
+            test(folder);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("CLOUD_SAVES", null);
+            System.IO.Directory.Delete(folder, true);
+        }
     }
 
     public static string Run(params string[] lines)

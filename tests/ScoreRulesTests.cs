@@ -52,8 +52,7 @@ public class ScoreRulesTests
     [Fact]
     public void AConflictKeepsTheCopyWithMoreCoinsThenMoreDistanceAndTheOriginalOnATie()
     {
-        string folder = Game.UseCloudFolder();
-        try
+        Game.InCloudFolder(folder =>
         {
             foreach (var (original, unmerged, kept) in new[]
             {
@@ -67,12 +66,7 @@ public class ScoreRulesTests
                 Assert.Equal(kept == 0 ? original : unmerged, File.ReadAllText(Path.Combine(folder, "Cloud")));
             }
             Game.NoExceptions();
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("CLOUD_SAVES", null);
-            Directory.Delete(folder, true);
-        }
+        });
     }
 
     [Fact]

@@ -55,8 +55,7 @@ public class ServiceTests
     [Fact]
     public void PlayGamesSignsInReportsAchievementsAndScoresAndKeepsTheCloudCopyWithMoreProgress()
     {
-        string folder = Game.UseCloudFolder();
-        try
+        Game.InCloudFolder(folder =>
         {
             Game.Start(0, () => { PlayerPrefs.SetInt("Tactum downloaded", -1); PlayerPrefs.SetInt("StarsOfLevel1", 3); });
             Assert.False(Game.Get<Button>("Canvas/Achievements").interactable);
@@ -119,19 +118,13 @@ public class ServiceTests
             Assert.False(File.Exists(Path.Combine(folder, "Cloud.unmerged")));
             Assert.Equal(richer, File.ReadAllText(Path.Combine(folder, "Cloud")));
             Game.NoExceptions();
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("CLOUD_SAVES", null);
-            Directory.Delete(folder, true);
-        }
+        });
     }
 
     [Fact]
     public void ANewPlayersCloudCopyWithoutCoinsLetsTheNextMenuReportAndLosesAConflictToMoreCoins()
     {
-        string folder = Game.UseCloudFolder();
-        try
+        Game.InCloudFolder(folder =>
         {
             Game.Start(0, () => PlayerPrefs.SetInt("Speed", 8), ("ANDROID_PACKAGES", "com.google.android.play.games"));
             Game.Run("click Canvas/Levels button", "wait 1", "click Canvas/Levels/Grid/Level 1", "wait 1");
@@ -156,11 +149,6 @@ public class ServiceTests
                 Assert.Equal(richer, File.ReadAllText(Path.Combine(folder, "Cloud")));
             }
             Game.NoExceptions();
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("CLOUD_SAVES", null);
-            Directory.Delete(folder, true);
-        }
+        });
     }
 }
