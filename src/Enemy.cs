@@ -32,13 +32,11 @@ public class Enemy : MonoBehaviour {
 				}
 				player.disactivateCursor();											//Deactivate the joystick cursor
 			}
-			// A hit on the player reflects the vector here and again in the check below, since the
-			// player is not a bonus, so the two reflections cancel out and the original direction
-			// is kept.
+			// The player's hit is reflected here once, so the check below leaves the player out.
 			moveVect = vectorAlignment(Vector3.Reflect(moveVect, collision.contacts[0].normal));
 		}
 		// Bonuses are passed through without changing direction.
-		if (otherGameObject.tag != "Bonus")											//If we don't collide with bonus - invert speed vector
+		if (otherGameObject.tag != "Bonus" && otherGameObject.tag != "Player")		//If we don't collide with bonus - invert speed vector
 		{
 			moveVect = vectorAlignment(Vector3.Reflect(moveVect, collision.contacts[0].normal));
 		}

@@ -27,8 +27,8 @@ public class SeaEnemy : Enemy {
 			ContactPoint point = collision.contacts [0];
 			moveVect = vectorAlignment (Vector3.Reflect (moveVect, point.normal));
 		}
-		// Bonuses and layer 14 do not deflect the enemy.
-		if (iq.tag != "Bonus" && iq.layer != 14) {
+		// Bonuses and layer 14 do not deflect the enemy; the player did above.
+		if (iq.tag != "Bonus" && iq.tag != "Player" && iq.layer != 14) {
 			ContactPoint point = collision.contacts [0];
 			moveVect = vectorAlignment (Vector3.Reflect (moveVect, point.normal));
 		}

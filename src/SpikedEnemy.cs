@@ -26,8 +26,7 @@ public class SpikedEnemy : SeaEnemy
                 player.disactivateCursor();
             }
             ContactPoint contactPoint = collision.contacts[0];
-            // A player hit bounces here and again in the block below, since the player is neither
-            // "Bonus" nor layer 14, so the direction is reflected twice.
+            // A player hit bounces here once; the block below leaves the player out.
             moveVect = vectorAlignment(Vector3.Reflect(moveVect, contactPoint.normal));
         }
         // A tagged layer 11 object has its collider turned off and field progress rechecked.
@@ -40,7 +39,7 @@ public class SpikedEnemy : SeaEnemy
         }
 
         // Bonuses and layer 14 objects are passed through without changing direction.
-        if (gameObject.tag != "Bonus" && gameObject.layer != 14)
+        if (gameObject.tag != "Bonus" && gameObject.tag != "Player" && gameObject.layer != 14)
         {
             ContactPoint contactPoint = collision.contacts[0];
             moveVect = vectorAlignment(Vector3.Reflect(moveVect, contactPoint.normal));

@@ -71,14 +71,16 @@ public class TrapEnemy : SeaEnemy {
 		} 
 		
 			
-		// Any hit other than a bonus or layer 14 makes the enemy bounce and removes all spikes it
-		// has laid.
+		// Any hit other than a bonus or layer 14 makes the enemy bounce (off the player, once,
+		// above) and removes all spikes it has laid.
 		if (collider.tag != "Bonus" && collider.layer != 14) {
 			
 			ContactPoint contact = collision.contacts[0];
 
-			moveVect = Vector3.Reflect(moveVect, contact.normal);
-			moveVect = vectorAlignment(moveVect);
+			if (collider.tag != "Player") {
+				moveVect = Vector3.Reflect(moveVect, contact.normal);
+				moveVect = vectorAlignment(moveVect);
+			}
 				
 			destroyAllSpikes();
 

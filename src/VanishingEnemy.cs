@@ -37,7 +37,7 @@ public class VanishingEnemy : SeaEnemy {
 
 
         // Unlike the trap enemy, a bounce here does not remove anything from the field.
-        if (collider.tag != "Bonus" && collider.layer != 14) {
+        if (collider.tag != "Bonus" && collider.tag != "Player" && collider.layer != 14) {
 
             ContactPoint contact = collision.contacts[0];
 

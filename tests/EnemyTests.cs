@@ -57,6 +57,33 @@ public class EnemyTests
         Game.NoExceptions();
     }
 
+    /// <summary>
+    /// Each kind, put against the ball from above (in the sea where its mark's top edge is below
+    /// the enemy), turns back on the z axis.
+    /// </summary>
+    [Fact]
+    public void EveryEnemyThatTouchesTheBallBouncesOffIt()
+    {
+        foreach (var (scene, name) in new[] { (9, "Land enemy"), (8, "Sea enemy"), (10, "Spiked sea enemy"), (11, "Trap enemy"), (12, "Vanishing enemy") })
+        {
+            Game.Start(scene, () => PlayerPrefs.SetInt("Speed", 8));
+            Game.Resume();
+            global::Enemy enemy = Game.Get<global::Enemy>(name);
+            foreach (GameObject e in GameObject.FindGameObjectsWithTag("Sea_enemy")) e.transform.position = new Vector3(33, 0.35f, 23);
+            if (name != "Land enemy")
+            {
+                Game.Run("key UpArrow", "wait 0.3");
+                Game.Frames(() => (float)System.Math.Floor(Game.Ball.z + 0.5f) + 0.5f - Game.Ball.z < 0.12f, 1);
+            }
+            global::Enemy.Vector dir = enemy.getDir();
+            enemy.transform.position = Game.Ball + new Vector3(0, 0.07f, 0.5f);
+            Game.Run("wait 0.1");
+            Assert.True(enemy.getDir() == (dir == global::Enemy.Vector.UpLeft ? global::Enemy.Vector.DownLeft : dir == global::Enemy.Vector.DownLeft ? global::Enemy.Vector.UpLeft
+                : dir == global::Enemy.Vector.UpRight ? global::Enemy.Vector.DownRight : global::Enemy.Vector.UpRight), name + " kept " + dir);
+            Game.NoExceptions();
+        }
+    }
+
     [Fact]
     public void LandEnemiesMoveOnLandOnly()
     {

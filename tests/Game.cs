@@ -85,14 +85,18 @@ public static class Game
     /// <summary>Play, then the countdown.</summary>
     public static void Resume() => Run("click Text and sprites/Canvas/Pause menu/Start buttons/Play button", "wait 2.5");
 
-    /// <summary>Along the border to column x, then straight across the sea to the other border.</summary>
+    /// <summary>
+    /// Along the border to column x, then straight across the sea to the other border; a dead ball
+    /// (away at x -100) ends the cut, and the next one waits for it to come back.
+    /// </summary>
     public static void Cut(float x)
     {
+        Frames(() => Ball.x > -50, 1);
         bool fromBottom = Ball.z < 15;
         Run("key " + (Ball.x > x ? "LeftArrow" : "RightArrow"));
-        Frames(() => Math.Abs(Ball.x - x) < 0.2f, 8);
+        Frames(() => Math.Abs(Ball.x - x) < 0.2f || Ball.x < -50, 8);
         Run("key " + (fromBottom ? "UpArrow" : "DownArrow"));
-        Frames(() => fromBottom ? Ball.z > 26.8f : Ball.z < 3.2f, 12);
+        Frames(() => (fromBottom ? Ball.z > 26.8f : Ball.z < 3.2f) || Ball.x < -50, 12);
     }
 
     /// <summary>The screen point where the main camera sees a world point.</summary>
