@@ -28,7 +28,7 @@ public class RotateMaterial : MonoBehaviour {
 			speed = enemy.getSpeed ();
 			// Diagonal speed is speed times the square root of 2, hence the 2 * speed * speed
 			// inside the root.
-			angle += Mathf.Sqrt(2 * speed * speed / length * 360 * Time.deltaTime);
+			angle += Mathf.Sqrt(2 * speed * speed) / length * 360 * Time.deltaTime;
 			if (dir == 4) {
 				rotate = Quaternion.AngleAxis (angle, new Vector3 (1f, 0f, -1f));
 			}

@@ -52,6 +52,14 @@ public class GlobalTests
         Quaternion before = ball.rotation;
         Game.Run("wait 0.5");
         Assert.NotEqual(before, ball.rotation);
+        // One physics step in open sea turns the ball by the arc it rolls: diagonal speed over the
+        // circumference, in degrees.
+        global::Enemy enemy = ball.parent.GetComponent<global::Enemy>();
+        enemy.transform.position = new Vector3(10, 0.35f, 20);
+        before = ball.rotation;
+        Engine.Frame(0.02f);
+        double turned = 2 * System.Math.Acos(System.Math.Min(1, System.Math.Abs((Quaternion.Inverse(before) * ball.rotation).w))) * 180 / System.Math.PI;
+        Assert.Equal(enemy.getSpeed() * System.Math.Sqrt(2) / (enemy.transform.localScale.x * 3.14) * 360 * 0.02, turned, 1);
         Game.Run("scene 0");
         Assert.DoesNotContain(Engine.Objects, o => o.name == "Music player");
         Game.NoExceptions();
