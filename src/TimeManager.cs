@@ -19,9 +19,10 @@ public class TimeManager : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
         timeData = www.text;
-        // The reply must hold at least one '/', with the date before it and the time after it;
-        // otherwise words[1] throws.
+        // The reply holds the date before a '/' and the time after it. Without one (no reply when
+        // offline) the date stays unknown and the daily videos are left as they are.
         string[] words = timeData.Split('/');
+        if (words.Length < 2) yield break;
         currentDate = words[0];
         currentTime = words[1];
         gameObject.GetComponent<Menu>().updateRewardedVideo();

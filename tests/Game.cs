@@ -14,12 +14,13 @@ using Xunit;
 public static class Game
 {
     static readonly ISocialPlatform noService;
+    static TcpListener timeService;
     public static readonly List<string> Exceptions = new List<string>();
 
     static Game()
     {
-        TcpListener server = TimeServer.Start(0);
-        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port);
+        timeService = TimeServer.Start(0);
+        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ((IPEndPoint)timeService.LocalEndpoint).Port);
         Environment.SetEnvironmentVariable("PLAYERPREFS", null);
         Environment.SetEnvironmentVariable("CLOUD_SAVES", null);
         noService = Social.Active;
@@ -62,6 +63,21 @@ public static class Game
         {
             Environment.SetEnvironmentVariable("CLOUD_SAVES", null);
             System.IO.Directory.Delete(folder, true);
+        }
+    }
+
+    /// <summary>Runs a test with the time service stopped, then starts it again on its port.</summary>
+    public static void Offline(Action test)
+    {
+        int port = ((IPEndPoint)timeService.LocalEndpoint).Port;
+        timeService.Stop();
+        try
+        {
+            test();
+        }
+        finally
+        {
+            timeService = TimeServer.Start(port);
         }
     }
 

@@ -32,6 +32,11 @@ public class ServiceTests
         Assert.False(Game.Get<Button>(Video).interactable);
         Assert.False(Game.Find(Video + "/Video counter").activeSelf);
         Game.NoExceptions();
+
+        // Offline there is no date: the menu starts and no day is stored.
+        Game.Offline(() => Game.Start(0));
+        Assert.False(PlayerPrefs.HasKey("Curr date"));
+        Game.NoExceptions();
     }
 
     [Fact]
