@@ -248,8 +248,8 @@ public class Translator : MonoBehaviour
         dictionary[51].Add("Отсеките территорию не более");
 
         dictionary[52] = new ArrayList();
-        dictionary[52].Add("times");
-        dictionary[52].Add("раз");
+        dictionary[52].Add("Try again");
+        dictionary[52].Add("Попробуйте ещё раз");
 
         dictionary[53] = new ArrayList();
         dictionary[53].Add("Rate our game!");
@@ -308,8 +308,8 @@ public class Translator : MonoBehaviour
         dictionary[66].Add("Новый рекорд");
 
         dictionary[67] = new ArrayList();
-        dictionary[67].Add("Try again");
-        dictionary[67].Add("Попробуйте ещё раз");
+        dictionary[67].Add("times");
+        dictionary[67].Add("раз");
 
         // This repeats entry 39. By the time this entry is checked, entry 39 has already replaced
         // the phrase, so this one matches nothing.

@@ -123,6 +123,7 @@ public class MenuTests
     {
         Game.Start(0);
         Assert.Equal("Levels", Game.Run("text Canvas/Levels button/Text").Trim());
+        Assert.Equal("Try again!", Game.Get<Translator>("Canvas").translateText("Попробуйте ещё раз!"));
         Game.Run("click Canvas/Settings button/Content/Language button");
         Assert.Equal("Уровни", Game.Run("text Canvas/Levels button/Text").Trim());
         Assert.Equal("RU", Game.Run("text Canvas/Settings button/Content/Language button/Text").Trim());
