@@ -25,15 +25,14 @@ public class CloudSave : MonoBehaviour {
 
     public void LoadData() {
         if (Social.localUser.authenticated) {
-            // The same open callback serves load and save, so this flag picks the branch; a load
-            // and a save in flight together share it.
-            isSaving = false;
-
+            // The same open callback serves load and save, so this flag picks the branch; each
+            // request sets it when its own open completes, so a load and a save in flight together
+            // each keep their own branch.
             ((PlayGamesPlatform)Social.Active).SavedGame.OpenWithManualConflictResolution(SAVE_NAME,
                 DataSource.ReadCacheOrNetwork,
                 true,
                 ResolveConflict,
-                OnSavedGameOpened);
+                (status, game) => { isSaving = false; OnSavedGameOpened(status, game); });
         }
     }
 
@@ -41,13 +40,11 @@ public class CloudSave : MonoBehaviour {
 
     public void SaveData() {
         if (Social.localUser.authenticated) {
-            isSaving = true;
-
             ((PlayGamesPlatform)Social.Active).SavedGame.OpenWithManualConflictResolution(SAVE_NAME,
                 DataSource.ReadCacheOrNetwork,
                 true,
                 ResolveConflict,
-                OnSavedGameOpened);
+                (status, game) => { isSaving = true; OnSavedGameOpened(status, game); });
         }
     }
 
@@ -285,7 +282,7 @@ public class CloudSave : MonoBehaviour {
         PlayerPrefs.SetInt("Slow rate", int.Parse(cloud[32]));
         PlayerPrefs.SetInt("Life rate", int.Parse(cloud[33]));
         PlayerPrefs.SetInt("VideoOnThisDay", int.Parse(cloud[34]));
-        PlayerPrefs.SetString("Curr date", cloud[35]);
+        if (cloud[35] != "?") { PlayerPrefs.SetString("Curr date", cloud[35]); }
         if (cloud[36] != "?") { PlayerPrefs.SetString("Language", cloud[36]); }
         if (cloud[37] != "?") { PlayerPrefs.SetString("ControlType", cloud[37]); }
         PlayerPrefs.SetInt("Rate reminder", int.Parse(cloud[38]));
