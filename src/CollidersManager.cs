@@ -20,8 +20,6 @@ public class CollidersManager : MonoBehaviour {
     void Awake() {
         CreateCollider();
         col = new Collider[numberOfTiles];
-        // Assumes FindGameObjectsWithTag returned the tiles in creation order and exactly 759 of
-        // them.
         for (int x = 0; x < numberOfTiles; x++) {
             col[x] = mas_collider[x].GetComponent<Collider>();
         }
@@ -30,6 +28,8 @@ public class CollidersManager : MonoBehaviour {
     void CreateCollider() {
         float x = 0f,
             z = 0f;
+        // Tiles are kept in creation order, so cell (i, j) is tile i * 33 + j.
+        mas_collider = new GameObject[numberOfTiles];
 
         for (int i = 0; i < numberOfTiles; i++) {
             x += distanceBetweenTiles;
@@ -39,13 +39,12 @@ public class CollidersManager : MonoBehaviour {
                 z += distanceBetweenTiles;
                 x = 0f;
             }
-            Instantiate(tilePrefab, new Vector3(transform.position.x + x, transform.position.y, transform.position.z - z), Quaternion.identity);
+            mas_collider[i] = Instantiate(tilePrefab, new Vector3(transform.position.x + x, transform.position.y, transform.position.z - z), Quaternion.identity);
         }
 
         original = GameObject.Find("Original collider");
-        // The template is untagged so it is not collected with the grid tiles.
+        // The template is untagged so that no tag search takes it for a grid tile.
         original.tag = "Untagged";
-        mas_collider = GameObject.FindGameObjectsWithTag("Collider");
     }
 
     public void findColliders(int[,] matrix) {

@@ -58,8 +58,7 @@ public class FieldManager : MonoBehaviour
                 matrix[i, j] = 0;
             }
         }
-        // Order of mf follows the order FindGameObjectsWithTag returns, which the row * m + col
-        // indexing assumes matches creation order.
+        // mas_field holds the tiles in creation order, which the row * m + col indexing needs.
         mf = new FieldPiece[numberOfTiles];
         for(int i = 0; i < numberOfTiles; i++)
         {
@@ -83,6 +82,7 @@ public class FieldManager : MonoBehaviour
     {
         float x = 0; //Current pos of the field on the x-axis
         float z = 0; //Current pos of the field on the z-axis
+        mas_field = new GameObject[numberOfTiles];
         for (int i = 0; i < numberOfTiles; i++)
         {
             x = x + distanceBetweenTiles;
@@ -93,15 +93,12 @@ public class FieldManager : MonoBehaviour
                 z = z + distanceBetweenTiles;
                 x = 0;
             }
-            Instantiate(tilePrefab, new Vector3(transform.position.x + x, transform.position.y, transform.position.z - z), Quaternion.identity);
+            mas_field[i] = Instantiate(tilePrefab, new Vector3(transform.position.x + x, transform.position.y, transform.position.z - z), Quaternion.identity);
         }
-        // The template object named "Field" is untagged so it is left out of the tile search
-        // below.
+        // The template object named "Field" is untagged so that searches for sea tiles leave it
+        // out.
         original = GameObject.Find("Field");
         original.tag = "Untagged";
-        // Every tile still tagged "Field" is collected here, so this must run before any tile
-        // changes tag.
-        mas_field = GameObject.FindGameObjectsWithTag("Field");
     }
 
     void setInitialStateOfField() //Start field from initial data
