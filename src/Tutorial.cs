@@ -76,6 +76,9 @@ public class Tutorial : MonoBehaviour {
                 joystickButton.transform.localScale = Vector3.one;
                 csButton.GetComponent<Animator>().enabled = false;
                 csButton.transform.localScale = Vector3.one;
+                // Destroy waits for the end of the frame; Update must not run before it, as pm is
+                // not set.
+                enabled = false;
                 Destroy(gameObject);
             } else {
 
