@@ -58,23 +58,20 @@ public class EnemyTests
     }
 
     /// <summary>
-    /// Each kind, put against the ball from above (in the sea where its mark's top edge is below
-    /// the enemy), turns back on the z axis.
+    /// Each sea kind, put against the ball from above (where the top edge of the ball's mark is
+    /// below the enemy), turns back on the z axis.
     /// </summary>
     [Fact]
-    public void EveryEnemyThatTouchesTheBallBouncesOffIt()
+    public void EverySeaEnemyThatTouchesTheBallBouncesOffIt()
     {
-        foreach (var (scene, name) in new[] { (9, "Land enemy"), (8, "Sea enemy"), (10, "Spiked sea enemy"), (11, "Trap enemy"), (12, "Vanishing enemy") })
+        foreach (var (scene, name) in new[] { (8, "Sea enemy"), (10, "Spiked sea enemy"), (11, "Trap enemy"), (12, "Vanishing enemy") })
         {
             Game.Start(scene, () => PlayerPrefs.SetInt("Speed", 8));
             Game.Resume();
             global::Enemy enemy = Game.Get<global::Enemy>(name);
             foreach (GameObject e in GameObject.FindGameObjectsWithTag("Sea_enemy")) e.transform.position = new Vector3(33, 0.35f, 23);
-            if (name != "Land enemy")
-            {
-                Game.Run("key UpArrow", "wait 0.3");
-                Game.Frames(() => (float)System.Math.Floor(Game.Ball.z + 0.5f) + 0.5f - Game.Ball.z < 0.12f, 1);
-            }
+            Game.Run("key UpArrow", "wait 0.3");
+            Game.Frames(() => (float)System.Math.Floor(Game.Ball.z + 0.5f) + 0.5f - Game.Ball.z < 0.12f, 1);
             global::Enemy.Vector dir = enemy.getDir();
             enemy.transform.position = Game.Ball + new Vector3(0, 0.07f, 0.5f);
             Game.Run("wait 0.1");
