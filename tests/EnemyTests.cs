@@ -72,11 +72,10 @@ public class EnemyTests
             foreach (GameObject e in GameObject.FindGameObjectsWithTag("Sea_enemy")) e.transform.position = new Vector3(33, 0.35f, 23);
             Game.Run("key UpArrow", "wait 0.3");
             Game.Frames(() => (float)System.Math.Floor(Game.Ball.z + 0.5f) + 0.5f - Game.Ball.z < 0.12f, 1);
-            global::Enemy.Vector dir = enemy.getDir();
+            Vector3 before = enemy.getVect();
             enemy.transform.position = Game.Ball + new Vector3(0, 0.07f, 0.5f);
             Game.Run("wait 0.1");
-            Assert.True(enemy.getDir() == (dir == global::Enemy.Vector.UpLeft ? global::Enemy.Vector.DownLeft : dir == global::Enemy.Vector.DownLeft ? global::Enemy.Vector.UpLeft
-                : dir == global::Enemy.Vector.UpRight ? global::Enemy.Vector.DownRight : global::Enemy.Vector.UpRight), name + " kept " + dir);
+            Assert.True(enemy.getVect().x == before.x && enemy.getVect().z == -before.z, name + " went " + enemy.getVect() + " from " + before);
             Game.NoExceptions();
         }
     }

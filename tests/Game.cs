@@ -93,6 +93,9 @@ public static class Game
 
     public static Vector3 Ball => Find("Player").transform.position;
 
+    /// <summary>A dead ball waits away at x -100 until it comes back.</summary>
+    static bool Dead => Ball.x < -50;
+
     public static void Frames(Func<bool> until, float seconds)
     {
         for (int i = 0; i < seconds * 60 && !until(); i++) Commands.Frames(1);
@@ -103,16 +106,16 @@ public static class Game
 
     /// <summary>
     /// Along the border to column x, then straight across the sea to the other border; a dead ball
-    /// (away at x -100) ends the cut, and the next one waits for it to come back.
+    /// ends the cut, and the next one waits for it to come back.
     /// </summary>
     public static void Cut(float x)
     {
-        Frames(() => Ball.x > -50, 1);
+        Frames(() => !Dead, 1);
         bool fromBottom = Ball.z < 15;
         Run("key " + (Ball.x > x ? "LeftArrow" : "RightArrow"));
-        Frames(() => Math.Abs(Ball.x - x) < 0.2f || Ball.x < -50, 8);
+        Frames(() => Math.Abs(Ball.x - x) < 0.2f || Dead, 8);
         Run("key " + (fromBottom ? "UpArrow" : "DownArrow"));
-        Frames(() => (fromBottom ? Ball.z > 26.8f : Ball.z < 3.2f) || Ball.x < -50, 12);
+        Frames(() => (fromBottom ? Ball.z > 26.8f : Ball.z < 3.2f) || Dead, 12);
     }
 
     /// <summary>The screen point where the main camera sees a world point.</summary>
