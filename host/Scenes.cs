@@ -604,7 +604,7 @@ public static class Scenes
         }
 
         // Border land, the border colliders that enemies bounce off, the walls and the ground.
-        foreach (var (name, x, z, sx, sz) in new[] { ("Down land", 20f, 2f, 40f, 3f), ("Up land", 20f, 28f, 40f, 3f), ("Left land", 2f, 15f, 3f, 23f), ("Right land", 38f, 15f, 3f, 23f) })
+        foreach (var (name, x, z) in new[] { ("Down land", 20f, 2f), ("Up land", 20f, 28f), ("Left land", 2f, 15f), ("Right land", 38f, 15f) })
         {
             GameObject land = Obj(name, null, x, -0.5f, z);
             land.tag = "Land";
