@@ -23,14 +23,13 @@ public class BonusUpgrades : MonoBehaviour {
     /// costs 4000; index 0 is never used because rates start at 1.
     /// </summary>
     public BonusUpgrades() {
-        ArrayList fff = new ArrayList();
-        fff.Add(Encryption.Encode("0", Encryption.key));
-        fff.Add(Encryption.Encode("500", Encryption.key));
-        fff.Add(Encryption.Encode("1000", Encryption.key));
-        fff.Add(Encryption.Encode("2000", Encryption.key));
-        fff.Add(Encryption.Encode("4000", Encryption.key));
+        upgradeCost = new ArrayList();
+        upgradeCost.Add(Encryption.Encode("0", Encryption.key));
+        upgradeCost.Add(Encryption.Encode("500", Encryption.key));
+        upgradeCost.Add(Encryption.Encode("1000", Encryption.key));
+        upgradeCost.Add(Encryption.Encode("2000", Encryption.key));
+        upgradeCost.Add(Encryption.Encode("4000", Encryption.key));
 
-        upgradeCost = fff;
         upgradeRate = new ArrayList();
         bonuses = new GameObject[3];
     }

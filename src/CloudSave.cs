@@ -58,10 +58,10 @@ public class CloudSave : MonoBehaviour {
         } else if (unmergedData == null) {
             resolver.ChooseMetadata(original);
         } else {
-            string ff = Encoding.ASCII.GetString(originalData);
-            string zz = Encoding.ASCII.GetString(unmergedData);
+            string originalText = Encoding.ASCII.GetString(originalData);
+            string unmergedText = Encoding.ASCII.GetString(unmergedData);
 
-            if (CompareData(ff, zz)) {
+            if (CompareData(originalText, unmergedText)) {
                 resolver.ChooseMetadata(original);
             } else {
                 resolver.ChooseMetadata(unmerged);
@@ -90,9 +90,9 @@ public class CloudSave : MonoBehaviour {
     }
 
     void SaveGame(ISavedGameMetadata game) {
-        string ff = PrepareDataForStorage();
+        string localData = PrepareDataForStorage();
 
-        byte[] savedData = Encoding.ASCII.GetBytes(ff);
+        byte[] savedData = Encoding.ASCII.GetBytes(localData);
 
         SavedGameMetadataUpdate updatedMetadata;
         SavedGameMetadataUpdate.Builder builder = new SavedGameMetadataUpdate.Builder();
@@ -104,19 +104,18 @@ public class CloudSave : MonoBehaviour {
 
     void OnSavedGameDataRead(SavedGameRequestStatus status, byte[] savedData) {
         if (status == SavedGameRequestStatus.Success) {
-            string gg;
+            string cloudData;
 
             // An empty save becomes "0", which CompareData treats as never newer, so nothing is
             // overwritten.
             if (savedData.Length == 0) {
-                gg = "0";
+                cloudData = "0";
             } else {
-                gg = Encoding.ASCII.GetString(savedData);
+                cloudData = Encoding.ASCII.GetString(savedData);
             }
 
-            bool headComp = (CompareData(gg));
-            if (headComp) {
-                OverwriteData(gg);
+            if (CompareData(cloudData)) {
+                OverwriteData(cloudData);
             }
         }
     }
@@ -196,12 +195,12 @@ public class CloudSave : MonoBehaviour {
             return false;
         }
 
-        string[] wqeqe = SplitForCompare(cloudData);
+        string[] cloud = SplitForCompare(cloudData);
 
-        if (int.Parse(Encryption.Decode(wqeqe[0], Encryption.key)) > int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins", Encryption.Encode("250", Encryption.key)), Encryption.key))) {
+        if (int.Parse(Encryption.Decode(cloud[0], Encryption.key)) > int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins", Encryption.Encode("250", Encryption.key)), Encryption.key))) {
             return true;
-        } else if (int.Parse(Encryption.Decode(wqeqe[0], Encryption.key)) == int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins", Encryption.Encode("250", Encryption.key)), Encryption.key))) {
-            if (int.Parse(Encryption.Decode(wqeqe[5], Encryption.key)) > int.Parse(Encryption.Decode(PlayerPrefs.GetString("S distance", Encryption.Encode("250", Encryption.key)), Encryption.key))) {
+        } else if (int.Parse(Encryption.Decode(cloud[0], Encryption.key)) == int.Parse(Encryption.Decode(PlayerPrefs.GetString("S total coins", Encryption.Encode("250", Encryption.key)), Encryption.key))) {
+            if (int.Parse(Encryption.Decode(cloud[5], Encryption.key)) > int.Parse(Encryption.Decode(PlayerPrefs.GetString("S distance", Encryption.Encode("250", Encryption.key)), Encryption.key))) {
                 return true;
             } else {
                 return false;
