@@ -25,9 +25,9 @@ public class Bonus : MonoBehaviour {
 	}
 
 	void OnCollisionEnter(Collision collision) {
-		GameObject gameObject = collision.gameObject;
+		GameObject otherGameObject = collision.gameObject;
 		
-        if (gameObject.tag == "Player") {
+        if (otherGameObject.tag == "Player") {
             if (!PlayerPrefs.HasKey("S bonuses pick up")) {
                 PlayerPrefs.SetString("S bonuses pick up", Encryption.Encode("1", Encryption.key));
             } else {
@@ -58,7 +58,7 @@ public class Bonus : MonoBehaviour {
             // takes effect at the end of the frame.
             transform.position = new Vector3(100f, 0f, -100f);
 
-            gameObject.GetComponent<PlayerController>().clashWithBonus();
+            otherGameObject.GetComponent<PlayerController>().clashWithBonus();
 
             // Life bonus
             if (this.gameObject.name == "Life(Clone)") {
@@ -98,7 +98,7 @@ public class Bonus : MonoBehaviour {
 				if (threeChance > 0) {
 					int chance = Random.Range(0, 100);
 					if (chance < threeChance) {
-						gameObject.GetComponent<PlayerController>().plusLife(3);
+						otherGameObject.GetComponent<PlayerController>().plusLife(3);
 						Destroy(this.gameObject);
 						return;
 					}
@@ -108,13 +108,13 @@ public class Bonus : MonoBehaviour {
 					int chance2 = Random.Range(0, 100);
 
 					if (chance2 < twoChance) {
-						gameObject.GetComponent<PlayerController>().plusLife(2);
+						otherGameObject.GetComponent<PlayerController>().plusLife(2);
 						Destroy(this.gameObject);
 						return;
 					}
 				}
 				
-				gameObject.GetComponent<PlayerController>().plusLife(1);
+				otherGameObject.GetComponent<PlayerController>().plusLife(1);
 
                 Destroy(this.gameObject);
             }
@@ -187,8 +187,8 @@ public class Bonus : MonoBehaviour {
 				GameObject accelTimer = GameObject.Find("Timer (acceleration)");
 
 				if (!accelTimer.GetComponent<Timer>().isActive()) {
-					gameObject.GetComponent<PlayerController>().setSpeed(accelSpeedRate);
-					gameObject.GetComponent<EllipsoidParticleEmitter>().emit = true;
+					otherGameObject.GetComponent<PlayerController>().setSpeed(accelSpeedRate);
+					otherGameObject.GetComponent<EllipsoidParticleEmitter>().emit = true;
 
 					accelTimer.GetComponent<Timer>().timerOn(accelDuration, 0.0f, this.gameObject);
 
@@ -199,13 +199,13 @@ public class Bonus : MonoBehaviour {
             }
         }
 
-        if (gameObject.tag == "Sea_enemy" || gameObject.tag == "Land_enemy") {
+        if (otherGameObject.tag == "Sea_enemy" || otherGameObject.tag == "Land_enemy") {
             bonusDestroy();
             Destroy(this.gameObject);
         }
 
         // Only the first untagged contact starts the animator.
-        if (!onGround && gameObject.tag == "Untagged") {
+        if (!onGround && otherGameObject.tag == "Untagged") {
             onGround = true;
             GetComponent<Animator>().enabled = true;
         }

@@ -492,9 +492,9 @@ public class PlayerController : MonoBehaviour {
 	}
 
 	void OnCollisionEnter(Collision collision) {
-		GameObject iq = collision.gameObject;
+		GameObject otherGameObject = collision.gameObject;
 		// Layer 15 hurts the player unless the shield is on; every open mark is erased first.
-		if (iq.layer == 15) {
+		if (otherGameObject.layer == 15) {
 			if (!isUndestroyed ()) {
 				GameObject[] obj;
 				obj = GameObject.FindGameObjectsWithTag ("Mark");

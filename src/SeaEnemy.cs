@@ -14,9 +14,9 @@ public class SeaEnemy : Enemy {
 	}
 
 	protected void OnCollisionEnter(Collision collision) {
-		GameObject iq = collision.gameObject;
-		if (iq.tag == "Player") {
-			if (!iq.GetComponent<PlayerController> ().isUndestroyed ()) {
+		GameObject otherGameObject = collision.gameObject;
+		if (otherGameObject.tag == "Player") {
+			if (!otherGameObject.GetComponent<PlayerController> ().isUndestroyed ()) {
 				marks = GameObject.FindGameObjectsWithTag ("Mark");
 				for (int i = 0; i < marks.Length; i++) {
 					marks [i].GetComponent<FieldPiece> ().destroyMark ();
@@ -28,12 +28,12 @@ public class SeaEnemy : Enemy {
 			moveVect = vectorAlignment (Vector3.Reflect (moveVect, point.normal));
 		}
 		// Bonuses and layer 14 do not deflect the enemy; the player did above.
-		if (iq.tag != "Bonus" && iq.tag != "Player" && iq.layer != 14) {
+		if (otherGameObject.tag != "Bonus" && otherGameObject.tag != "Player" && otherGameObject.layer != 14) {
 			ContactPoint point = collision.contacts [0];
 			moveVect = vectorAlignment (Vector3.Reflect (moveVect, point.normal));
 		}
 		// Touching layer 14 kills the player even with the shield on.
-		if (iq.layer == 14) {
+		if (otherGameObject.layer == 14) {
 			marks = GameObject.FindGameObjectsWithTag ("Mark");
 			for (int i = 0; i < marks.Length; i++) {
 				marks [i].GetComponent<FieldPiece> ().destroyMark ();
@@ -42,7 +42,7 @@ public class SeaEnemy : Enemy {
 		}
 			
 		if (!canvas.GetComponent<Sounds> ().isMute ()) {
-			if (iq.name == "Sea enemy" || iq.name == "Land enemy" || iq.name == "Vanishing enemy") {
+			if (otherGameObject.name == "Sea enemy" || otherGameObject.name == "Land enemy" || otherGameObject.name == "Vanishing enemy") {
 				AudioSource.PlayClipAtPoint (ball_hit, new Vector3 (20, 30, -2));
 			} else {
 				AudioSource.PlayClipAtPoint (hit, new Vector3 (20, 30, -4));

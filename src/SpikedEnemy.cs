@@ -11,12 +11,12 @@ public class SpikedEnemy : SeaEnemy
     public AudioClip spikedBallHit;
     private void OnCollisionEnter(Collision collision)
     {
-        GameObject gameObject = collision.gameObject;
-        if (gameObject.tag == "Player")
+        GameObject otherGameObject = collision.gameObject;
+        if (otherGameObject.tag == "Player")
         {
             // Marks are only erased when the player is not in its undestroyed state; the bounce
             // below happens either way.
-            if(!gameObject.GetComponent<PlayerController>().isUndestroyed())
+            if(!otherGameObject.GetComponent<PlayerController>().isUndestroyed())
             {
                 marks = GameObject.FindGameObjectsWithTag("Mark");
                 for (int i = 0; i < marks.Length; i++)
@@ -30,22 +30,22 @@ public class SpikedEnemy : SeaEnemy
             moveVect = vectorAlignment(Vector3.Reflect(moveVect, contactPoint.normal));
         }
         // A tagged layer 11 object has its collider turned off and field progress rechecked.
-        if (gameObject.layer == 11 && gameObject.tag != "Untagged")
+        if (otherGameObject.layer == 11 && otherGameObject.tag != "Untagged")
         {
-            gameObject.GetComponent<Collider>().disactivateCollider();
+            otherGameObject.GetComponent<Collider>().disactivateCollider();
 
             fm.checkProgress(true);
 
         }
 
         // Bonuses and layer 14 objects are passed through without changing direction.
-        if (gameObject.tag != "Bonus" && gameObject.tag != "Player" && gameObject.layer != 14)
+        if (otherGameObject.tag != "Bonus" && otherGameObject.tag != "Player" && otherGameObject.layer != 14)
         {
             ContactPoint contactPoint = collision.contacts[0];
             moveVect = vectorAlignment(Vector3.Reflect(moveVect, contactPoint.normal));
         }
 
-        if (gameObject.layer == 14)
+        if (otherGameObject.layer == 14)
         {
             marks = GameObject.FindGameObjectsWithTag("Mark");
             for (int i = 0; i < marks.Length; i++)
@@ -57,16 +57,16 @@ public class SpikedEnemy : SeaEnemy
 
         if (!canvas.GetComponent<Sounds>().isMute())
         {
-            if (gameObject.name == "Spiked sea enemy" || gameObject.name == "Strong spiked sea enemy")
+            if (otherGameObject.name == "Spiked sea enemy" || otherGameObject.name == "Strong spiked sea enemy")
             {
                 // Sounds play at fixed points; the z value differs by kind of hit.
                 AudioSource.PlayClipAtPoint(spikedBallHit, new Vector3(20, 30, -2));
             }
-            if (gameObject.name == "Sea enemy" || gameObject.name == "Land enemy" || gameObject.name == "Vanishing enemy")
+            if (otherGameObject.name == "Sea enemy" || otherGameObject.name == "Land enemy" || otherGameObject.name == "Vanishing enemy")
             {
                 AudioSource.PlayClipAtPoint(ball_hit, new Vector3(20, 30, -1));
             }
-            if (gameObject.tag == "Land")
+            if (otherGameObject.tag == "Land")
             {
                 AudioSource.PlayClipAtPoint(hit, new Vector3(20, 30, -4));
             }

@@ -10,12 +10,12 @@ public class StrongSpikedEnemy : SeaEnemy
     public AudioClip spikedBallHit;
     private void OnCollisionEnter(Collision collision)
     {
-        GameObject gameObject = collision.gameObject;
-        if (gameObject.tag == "Player")
+        GameObject otherGameObject = collision.gameObject;
+        if (otherGameObject.tag == "Player")
         {
             // Marks are erased only when the player is not in its undestroyed state; there is no
             // bounce off the player here.
-            if (!gameObject.GetComponent<PlayerController>().isUndestroyed())
+            if (!otherGameObject.GetComponent<PlayerController>().isUndestroyed())
             {
                 marks = GameObject.FindGameObjectsWithTag("Mark");
                 for (int i = 0; i < marks.Length; i++)
@@ -28,20 +28,20 @@ public class StrongSpikedEnemy : SeaEnemy
 
         // A tagged layer 11 object has its collider turned off and progress rechecked, even if it
         // is not one the enemy bounces off.
-        if (gameObject.layer == 11 && gameObject.tag != "Untagged")
+        if (otherGameObject.layer == 11 && otherGameObject.tag != "Untagged")
         {
-            gameObject.GetComponent<Collider>().disactivateCollider();
+            otherGameObject.GetComponent<Collider>().disactivateCollider();
 
             fm.checkProgress(true);
         }
 
-        if ((gameObject.layer == 11 && gameObject.name == "Collider") || gameObject.name == "Strong spiked sea enemy")
+        if ((otherGameObject.layer == 11 && otherGameObject.name == "Collider") || otherGameObject.name == "Strong spiked sea enemy")
         {
             ContactPoint contactPoint = collision.contacts[0];
             moveVect = vectorAlignment(Vector3.Reflect(moveVect, contactPoint.normal));
         }
         // Touching a layer 14 object erases every mark and turns off the cursor, with no bounce.
-        if (gameObject.layer == 14)
+        if (otherGameObject.layer == 14)
         {
             marks = GameObject.FindGameObjectsWithTag("Mark");
             for (int i = 0; i < marks.Length; i++)
@@ -54,15 +54,15 @@ public class StrongSpikedEnemy : SeaEnemy
         // The hit sound depends only on what was struck, not on whether a bounce happened.
         if (!canvas.GetComponent<Sounds>().isMute())
         {
-            if (gameObject.name == "Spiked sea enemy" || gameObject.name == "Strong spiked sea enemy")
+            if (otherGameObject.name == "Spiked sea enemy" || otherGameObject.name == "Strong spiked sea enemy")
             {
                 AudioSource.PlayClipAtPoint(spikedBallHit, new Vector3(20, 30, -2));
             }
-            if (gameObject.name == "Sea enemy" || gameObject.name == "Land enemy" || gameObject.name == "Vanishing enemy")
+            if (otherGameObject.name == "Sea enemy" || otherGameObject.name == "Land enemy" || otherGameObject.name == "Vanishing enemy")
             {
                 AudioSource.PlayClipAtPoint(ball_hit, new Vector3(20, 30, -1));
             }
-            if (gameObject.tag == "Land")
+            if (otherGameObject.tag == "Land")
             {
                 AudioSource.PlayClipAtPoint(hit, new Vector3(20, 30, -4));
             }

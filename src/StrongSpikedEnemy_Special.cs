@@ -10,11 +10,11 @@ public class StrongSpikedEnemy_Special : SeaEnemy
     public AudioClip spikedBallHit;
     private void OnCollisionEnter(Collision collision)
     {
-        GameObject gameObject = collision.gameObject;
-        if (gameObject.tag == "Player")
+        GameObject otherGameObject = collision.gameObject;
+        if (otherGameObject.tag == "Player")
         {
             // Marks are erased only when the player is not in its undestroyed state.
-            if (!gameObject.GetComponent<PlayerController>().isUndestroyed())
+            if (!otherGameObject.GetComponent<PlayerController>().isUndestroyed())
             {
                 marks = GameObject.FindGameObjectsWithTag("Mark");
                 for (int i = 0; i < marks.Length; i++)
@@ -26,7 +26,7 @@ public class StrongSpikedEnemy_Special : SeaEnemy
         }
 
         // Bounces only off layer 11 objects named "Collider" and other strong spiked enemies.
-        if ((gameObject.layer == 11 && gameObject.name == "Collider") || gameObject.name == "Strong spiked sea enemy")
+        if ((otherGameObject.layer == 11 && otherGameObject.name == "Collider") || otherGameObject.name == "Strong spiked sea enemy")
         {
             ContactPoint contactPoint = collision.contacts[0];
             moveVect = vectorAlignment(Vector3.Reflect(moveVect, contactPoint.normal));
@@ -34,15 +34,15 @@ public class StrongSpikedEnemy_Special : SeaEnemy
 
         if (!canvas.GetComponent<Sounds>().isMute())
         {
-            if (gameObject.name == "Spiked sea enemy" || gameObject.name == "Strong spiked sea enemy")
+            if (otherGameObject.name == "Spiked sea enemy" || otherGameObject.name == "Strong spiked sea enemy")
             {
                 AudioSource.PlayClipAtPoint(spikedBallHit, new Vector3(20, 30, -2));
             }
-            if (gameObject.name == "Sea enemy" || gameObject.name == "Land enemy" || gameObject.name == "Vanishing enemy")
+            if (otherGameObject.name == "Sea enemy" || otherGameObject.name == "Land enemy" || otherGameObject.name == "Vanishing enemy")
             {
                 AudioSource.PlayClipAtPoint(ball_hit, new Vector3(20, 30, -1));
             }
-            if (gameObject.tag == "Land")
+            if (otherGameObject.tag == "Land")
             {
                 AudioSource.PlayClipAtPoint(hit, new Vector3(20, 30, -4));
             }
@@ -54,17 +54,17 @@ public class StrongSpikedEnemy_Special : SeaEnemy
     /// </summary>
     private void OnTriggerEnter(UnityEngine.Collider other)
     {
-        GameObject gameObject = other.gameObject;
+        GameObject otherGameObject = other.gameObject;
         // A tagged layer 11 trigger has its collider turned off and progress rechecked.
-        if (gameObject.layer == 11 && gameObject.tag != "Untagged")
+        if (otherGameObject.layer == 11 && otherGameObject.tag != "Untagged")
         {
-            gameObject.GetComponent<Collider>().disactivateCollider();
+            otherGameObject.GetComponent<Collider>().disactivateCollider();
 
             fm.checkProgress(true);
         }
 
         // Entering a layer 14 trigger erases every mark and turns off the cursor.
-        if (gameObject.layer == 14)
+        if (otherGameObject.layer == 14)
         {
             marks = GameObject.FindGameObjectsWithTag("Mark");
             for (int i = 0; i < marks.Length; i++)

@@ -52,11 +52,11 @@ public class TrapEnemy : SeaEnemy {
 
 	protected void OnCollisionEnter(Collision collision) {
 
-		GameObject collider = collision.gameObject;
+		GameObject otherGameObject = collision.gameObject;
 		
-		if (collider.tag == "Player") {
+		if (otherGameObject.tag == "Player") {
 
-			if (!collider.GetComponent<PlayerController>().isUndestroyed()) {
+			if (!otherGameObject.GetComponent<PlayerController>().isUndestroyed()) {
 				marks = GameObject.FindGameObjectsWithTag("Mark");
 				for (int i = 0; i < marks.Length; i ++) {
 					marks[i].GetComponent<FieldPiece>().destroyMark();
@@ -73,11 +73,11 @@ public class TrapEnemy : SeaEnemy {
 			
 		// Any hit other than a bonus or layer 14 makes the enemy bounce (off the player, once,
 		// above) and removes all spikes it has laid.
-		if (collider.tag != "Bonus" && collider.layer != 14) {
+		if (otherGameObject.tag != "Bonus" && otherGameObject.layer != 14) {
 			
 			ContactPoint contact = collision.contacts[0];
 
-			if (collider.tag != "Player") {
+			if (otherGameObject.tag != "Player") {
 				moveVect = Vector3.Reflect(moveVect, contact.normal);
 				moveVect = vectorAlignment(moveVect);
 			}
@@ -86,7 +86,7 @@ public class TrapEnemy : SeaEnemy {
 
 		}
 
-		if (collider.layer == 14) {
+		if (otherGameObject.layer == 14) {
 			marks = GameObject.FindGameObjectsWithTag("Mark");
 			for (int i = 0; i < marks.Length; i ++) {
 				marks[i].GetComponent<FieldPiece>().destroyMark();

@@ -18,11 +18,11 @@ public class VanishingEnemy : SeaEnemy {
         // animation.
         ballVanishingAnim();
 
-        GameObject collider = collision.gameObject;
+        GameObject otherGameObject = collision.gameObject;
 
-        if (collider.tag == "Player") {
+        if (otherGameObject.tag == "Player") {
 
-            if (!collider.GetComponent<PlayerController>().isUndestroyed()) {
+            if (!otherGameObject.GetComponent<PlayerController>().isUndestroyed()) {
                 marks = GameObject.FindGameObjectsWithTag("Mark");
                 for (int i = 0; i < marks.Length; i ++) {
                     marks[i].GetComponent<FieldPiece>().destroyMark();
@@ -37,7 +37,7 @@ public class VanishingEnemy : SeaEnemy {
 
 
         // Unlike the trap enemy, a bounce here does not remove anything from the field.
-        if (collider.tag != "Bonus" && collider.tag != "Player" && collider.layer != 14) {
+        if (otherGameObject.tag != "Bonus" && otherGameObject.tag != "Player" && otherGameObject.layer != 14) {
 
             ContactPoint contact = collision.contacts[0];
 
@@ -45,7 +45,7 @@ public class VanishingEnemy : SeaEnemy {
             moveVect = vectorAlignment(moveVect);
         }
 
-        if (collider.layer == 14) {
+        if (otherGameObject.layer == 14) {
             marks = GameObject.FindGameObjectsWithTag("Mark");
             for (int i = 0; i < marks.Length; i ++) {
                 marks[i].GetComponent<FieldPiece>().destroyMark();
@@ -56,7 +56,7 @@ public class VanishingEnemy : SeaEnemy {
         if (!canvas.GetComponent<Sounds>().isMute()) {
             // Hits against the other enemy types, matched by object name, use ball_hit. All other
             // hits use hit.
-            if (collider.name == "Sea enemy" || collider.name == "Land enemy" || collider.name == "Vanishing enemy") {
+            if (otherGameObject.name == "Sea enemy" || otherGameObject.name == "Land enemy" || otherGameObject.name == "Vanishing enemy") {
                 AudioSource.PlayClipAtPoint(ball_hit, new Vector3(20, 30, -2));
             } else {
                 AudioSource.PlayClipAtPoint(hit, new Vector3(20, 30, -4));
