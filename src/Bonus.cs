@@ -125,7 +125,7 @@ public class Bonus : MonoBehaviour {
 
 				if (PlayerPrefs.HasKey("Slow rate")) {
 					// Rate 1 gives 1.5, rate 5 gives 2.5; the missing-key default equals rate 1.
-					speedRate = 1.25f + (float)PlayerPrefs.GetInt("Slow rate") * 0.25f;
+					speedRate = 1.25f + PlayerPrefs.GetInt("Slow rate") * 0.25f;
 				} else {
 					speedRate = 1.5f;
 				}
@@ -171,7 +171,7 @@ public class Bonus : MonoBehaviour {
 
 				if (PlayerPrefs.HasKey("Accel rate")) {
 					// Rate 1 gives 1.3, rate 5 gives 1.7; the missing-key default equals rate 1.
-					accelSpeedRate = 1.2f + (float)PlayerPrefs.GetInt("Accel rate") * 0.1f;
+					accelSpeedRate = 1.2f + PlayerPrefs.GetInt("Accel rate") * 0.1f;
 				} else {
 					accelSpeedRate = 1.3f;
 				}

@@ -29,7 +29,7 @@ public class GenerateBonus : MonoBehaviour
 		Physics.IgnoreLayerCollision(13, 14);
 
 		display = GameObject.Find("Text and sprites");
-		level = (Display)display.GetComponent(typeof(Display));
+		level = display.GetComponent<Display>();
 
 		if (PlayerPrefs.HasKey("Luck") == true) luck = PlayerPrefs.GetInt("Luck");
 		else luck = 1;

@@ -321,7 +321,7 @@ public class InitialFieldData : MonoBehaviour
     {        
         // A level below endlessLevelsNum, or 40 or more levels beyond it, falls outside the array
         // and throws IndexOutOfRangeException.
-        ArrayList templates = (ArrayList)infoAboutTemplates[level - LevelSelect.endlessLevelsNum];
+        ArrayList templates = infoAboutTemplates[level - LevelSelect.endlessLevelsNum];
         
         return templates.Count;
     }
@@ -330,13 +330,13 @@ public class InitialFieldData : MonoBehaviour
     {
         // Returns the stored list itself, so anything the caller changes in it changes the level
         // data for later calls.
-        return (ArrayList)infoAboutTemplates[level - LevelSelect.endlessLevelsNum];
+        return infoAboutTemplates[level - LevelSelect.endlessLevelsNum];
     }
 
     public ArrayList getCoordsOfTemplates (int level)
     {
         // The returned list is shared in the same way. Callers read it in pairs that line up with
         // getTemplates for the same level.
-        return (ArrayList)templatesCoords[level - LevelSelect.endlessLevelsNum];
+        return templatesCoords[level - LevelSelect.endlessLevelsNum];
     }
 }

@@ -299,7 +299,7 @@ public class PlayerBalls : MonoBehaviour   {
 		// Saves both the ball number and its four stats, so gameplay reads the stats straight from
 		// PlayerPrefs.
 		PlayerPrefs.SetInt("Choosen ball",numOfCurrBall);
-		ArrayList characs = (ArrayList)characteristics[numOfCurrBall];
+		ArrayList characs = characteristics[numOfCurrBall];
 		PlayerPrefs.SetInt("Lifes",(int)characs[0]);
 		PlayerPrefs.SetInt("Speed",(int)characs[1]);
 		PlayerPrefs.SetInt("Duration",(int)characs[2]);

@@ -40,7 +40,7 @@ public class TrapEnemy : SeaEnemy {
         // The counter resets to 0 after each spike, so later spikes come every 1.5 units.
         if (distance >= 1.5f) {
 
-            GameObject spike = Instantiate(originalSpike, new Vector3(transform.position.x, -0.4f, transform.position.z), Quaternion.Euler(90, 0, 180)) as GameObject;
+            GameObject spike = Instantiate(originalSpike, new Vector3(transform.position.x, -0.4f, transform.position.z), Quaternion.Euler(90, 0, 180));
 			spike.name = "New spike №" + enemyNum;
 			if (!canvas.GetComponent<Sounds>().isMute()) {
 				AudioSource.PlayClipAtPoint(spikeCreate, new Vector3(20, 30, -3));
