@@ -2,14 +2,10 @@ using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
 /// <summary>
-/// Static helpers only; the instance constructor holds no state.
+/// Static helpers only.
 /// </summary>
 public class AchievementAndLeader
 {
-	
-	public AchievementAndLeader()
-	{
-	}
 
 	//пополнение баланса монет
 	public static void checkRichManAchievements()

@@ -3,10 +3,6 @@ using UnityEngine.UI;
 
 public class AnimationEventScript : MonoBehaviour
 {
-    public AnimationEventScript()
-    {
-    }
-
     /// <summary>
     /// Called from an animation event; each keyframe passes the countdown text to show.
     /// </summary>

@@ -98,9 +98,7 @@ public class JoystickController : MonoBehaviour {
     /// so no direction is chosen.
     /// </summary>
     Vector3 vectNormalize(float dx, float dy, float dist) {
-        Vector3 tmp = new Vector3(dx / dist, dy / dist, 0.0f);
-        
-        return tmp;
+        return new Vector3(dx / dist, dy / dist, 0.0f);
     }
     
     /// <summary>

@@ -37,8 +37,7 @@ public class LevelSelect : MonoBehaviour {
         currLevel = SceneManager.GetActiveScene().buildIndex;
         
         if (currLevel != 0) {
-            GameObject tmpObj = GameObject.Find("Level");
-            lvlTxtMesh = tmpObj.GetComponent<TextMesh>();
+            lvlTxtMesh = GameObject.Find("Level").GetComponent<TextMesh>();
             
             if (currLevel <= endlessLevelsNum) {
                 lvlTxtMesh.text = translator.translateText(lvlTxtMesh.text);

@@ -187,16 +187,15 @@ public class ScoreManager : MonoBehaviour {
 	}
 
 	public static string numToString(string value) {
-		string num = value;
 		string temp1 = "";
-		int discr = num.Length;
+		int discr = value.Length;
 		int count = 0;
 		for (int i = discr - 1; i >= 0; i--) {
 			if (count == 3) {
 				temp1 += " ";
 				count = 0;
 			}
-			temp1 += num [i];
+			temp1 += value [i];
 			count++;
 		}
 		string temp2 = "";

@@ -269,13 +269,11 @@ public class TaskSystem : MonoBehaviour {
 		zone2 = taskTwo.transform.FindChild ("Zone");
 		GameObject infoAboutTasks = GameObject.Find ("Info about tasks");
 		infoAboutTasks.transform.FindChild ("Main").FindChild ("Text").GetComponent<TextMesh> ().text = translator.translateText("Пройдите уровень.");
-		string tempString = infoAboutTasks.transform.FindChild ("First").FindChild ("Text").GetComponent<TextMesh> ().text;
 		// The text is translated before it is wrapped, so the line break falls at a space in the
 		// translated text, not in the source text.
-		tempString = translator.translateText(generateTaskText (1));
+		string tempString = translator.translateText(generateTaskText (1));
 		tempString = editString (tempString, 25);
 		infoAboutTasks.transform.FindChild ("First").FindChild ("Text").GetComponent<TextMesh> ().text = tempString;
-		tempString = infoAboutTasks.transform.FindChild ("Second").FindChild ("Text").GetComponent<TextMesh> ().text;
 		tempString = translator.translateText(generateTaskText (2));
 		tempString = editString (tempString, 25);
 		infoAboutTasks.transform.FindChild ("Second").FindChild ("Text").GetComponent<TextMesh> ().text = tempString;

@@ -121,7 +121,6 @@ public class Timer : MonoBehaviour
     /// </summary>
     public int getTime()
     {
-        int time = (int)Mathf.Ceil(time1 - timer);
-        return time;
+        return (int)Mathf.Ceil(time1 - timer);
     }
 }
