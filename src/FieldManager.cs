@@ -580,13 +580,13 @@ public class FieldManager : MonoBehaviour
             prevX = Mathf.FloorToInt(prevX - 3.5f);
             prevZ = Mathf.FloorToInt(26.5f - prevZ);
             // The Empty flags mean the point lies outside the 33 x 23 grid.
-            if (prevX < 33 && prevZ < 23 && prevX >= 0 && prevZ >= 0)
+            if (prevX < m && prevZ < n && prevX >= 0 && prevZ >= 0)
             {
                 isPrevEmpty = false;
             }
             curX = Mathf.FloorToInt(curX - 3.5f);
             curZ = Mathf.FloorToInt(26.5f - curZ);
-            if (curX < 33 && curZ < 23 && curX >= 0 && curZ >= 0)
+            if (curX < m && curZ < n && curX >= 0 && curZ >= 0)
             {
                 isCurEmpty = false;
             }
@@ -634,7 +634,7 @@ public class FieldManager : MonoBehaviour
                         {
                             // The outside end can give indices past the grid edge, so each one is
                             // range checked.
-                            if (i >= 0 && i < 33 && mf[(int)(prevZ * m + i)].tag != "Land")
+                            if (i >= 0 && i < m && mf[(int)(prevZ * m + i)].tag != "Land")
                             {
                                 mf[(int)(prevZ * m + i)].changeField(3);
                                 check = true;
@@ -653,7 +653,7 @@ public class FieldManager : MonoBehaviour
                             bool check = false;
                             for (int i = prevX > curX ? (int)curX + 1 : (int)prevX + 1; i < prevX || i < curX; i++)
                             {
-                                if (i >= 0 && i < 33 && mf[(int)(prevZ * m + i)].tag != "Land")
+                                if (i >= 0 && i < m && mf[(int)(prevZ * m + i)].tag != "Land")
                                 {
                                     mf[(int)(prevZ * m + i)].changeField(3);
                                     check = true;
@@ -668,7 +668,7 @@ public class FieldManager : MonoBehaviour
                         {
                             for (int i = prevX > curX ? (int)curX + 1 : (int)prevX + 1; i < prevX || i < curX; i++)
                             {
-                                if (i >= 0 && i < 33)
+                                if (i >= 0 && i < m)
                                 {
                                     mf[(int)(prevZ * m + i)].checkPiece();
                                 }
@@ -711,7 +711,7 @@ public class FieldManager : MonoBehaviour
                         bool check = false;
                         for (int i = prevZ > curZ ? (int)curZ + 1 : (int)prevZ + 1; i < prevZ || i < curZ; i++)
                         {
-                            if (i >= 0 && i < 23 && mf[(int)(i * m + prevX)].tag != "Land")
+                            if (i >= 0 && i < n && mf[(int)(i * m + prevX)].tag != "Land")
                             {
                                 mf[(int)(i * m + prevX)].changeField(3);
                                 check = true;
@@ -730,7 +730,7 @@ public class FieldManager : MonoBehaviour
                             bool check = false;
                             for (int i = prevZ > curZ ? (int)curZ + 1 : (int)prevZ + 1; i < prevZ || i < curZ; i++)
                             {
-                                if (i >= 0 && i < 23 && mf[(int)(i * m + prevX)].tag != "Land")
+                                if (i >= 0 && i < n && mf[(int)(i * m + prevX)].tag != "Land")
                                 {
                                     mf[(int)(i * m + prevX)].changeField(3);
                                     check = true;
@@ -745,7 +745,7 @@ public class FieldManager : MonoBehaviour
                         {
                             for (int i = prevZ > curZ ? (int)curZ + 1 : (int)prevZ + 1; i < prevZ || i < curZ; i++)
                             {
-                                if (i >= 0 && i < 23)
+                                if (i >= 0 && i < n)
                                 {
                                     mf[(int)(i * m + prevX)].checkPiece();
                                 }

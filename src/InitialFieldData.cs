@@ -23,7 +23,7 @@ public class InitialFieldData : MonoBehaviour
     /// </summary>
     public InitialFieldData()
     {
-        infoAboutTemplates = new ArrayList[40];
+        infoAboutTemplates = new ArrayList[LevelSelect.normalLevelsNum];
 
         infoAboutTemplates[0] = new ArrayList();
         infoAboutTemplates[1] = new ArrayList() { 1 };
@@ -73,7 +73,7 @@ public class InitialFieldData : MonoBehaviour
         // The points look like field cells with x in 0..22 and y in 0..32, and the first point of
         // each pair is the lower corner. In some pairs the corners are equal on one axis, as in
         // entries 17, 21 and 37.
-        templatesCoords = new ArrayList[40];
+        templatesCoords = new ArrayList[LevelSelect.normalLevelsNum];
         templatesCoords[0]= new ArrayList();
         t = new ArrayList();
         t.Add(new Vector2(8, 12));

@@ -38,7 +38,7 @@ public class Tutorial : MonoBehaviour {
         translator = transform.parent.GetComponent<Translator>();
         // Level number is the build index minus 5, so scene 6 is level 1. Only levels 1 and 2 have
         // any steps.
-        currLevel = SceneManager.GetActiveScene().buildIndex - 5;
+        currLevel = SceneManager.GetActiveScene().buildIndex - LevelSelect.endlessLevelsNum;
         pause = transform.parent.GetComponent<PauseMenu>();
 
         if (currLevel == 1) {
