@@ -69,7 +69,7 @@ public class BonusUpgrades : MonoBehaviour {
     }
 
     public void setCost() {
-        Text[] clicks = new Text[]{ 
+        Text[] costs = new Text[]{ 
             bonuses[0].transform.Find("Upgrade button").Find("Coin pic").Find( "Value" ).GetComponent<Text>(), 
             bonuses[1].transform.Find("Upgrade button").Find("Coin pic").Find( "Value" ).GetComponent<Text>(), 
             bonuses[2].transform.Find("Upgrade button").Find("Coin pic").Find( "Value" ).GetComponent<Text>() 
@@ -83,7 +83,7 @@ public class BonusUpgrades : MonoBehaviour {
                 bonuses[i].transform.Find("Upgrade button").Find("Big text").gameObject.SetActive(false);
                 bonuses[i].transform.Find("Upgrade button").Find("Text").gameObject.SetActive(true);
                 bonuses[i].transform.Find("Upgrade button").Find("Coin pic").gameObject.SetActive(true);
-                clicks[i].text = ScoreManager.numToString(Encryption.Decode((string)upgradeCost[(int)upgradeRate[i]], Encryption.key));
+                costs[i].text = ScoreManager.numToString(Encryption.Decode((string)upgradeCost[(int)upgradeRate[i]], Encryption.key));
             } else {
                 bonuses[i].transform.Find("Upgrade button").GetComponent<Button>().interactable = false;
                 bonuses[i].transform.Find("Upgrade button").Find("Big text").gameObject.SetActive(true);

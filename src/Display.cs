@@ -242,43 +242,43 @@ public class Display : MonoBehaviour {
 		// Level numbers include the endless levels, so they are subtracted to get the regular
 		// level index used in LevelsComplete.
 		int currLevel = pause.GetComponent<LevelSelect> ().getLevelNum () - LevelSelect.endlessLevelsNum;
-		int num = PlayerPrefs.GetInt ("LevelsComplete");
+		int levelsComplete = PlayerPrefs.GetInt ("LevelsComplete");
 		// The button is enabled only if the current level is not beyond the completed count; after
 		// saveLastLevel on a win this always holds.
-		if (currLevel <= num)												//Checking allowance to start game level
+		if (currLevel <= levelsComplete)												//Checking allowance to start game level
 			nextLevel.interactable = true;
 	}
 
 	private void saveLastLevel()											//The function that save information about last complete game level
 	{
 		int currLevel = pause.GetComponent<LevelSelect> ().getLevelNum () - LevelSelect.endlessLevelsNum;
-		int num = PlayerPrefs.GetInt ("LevelsComplete");
+		int levelsComplete = PlayerPrefs.GetInt ("LevelsComplete");
 		// LevelsComplete only grows, so replaying an earlier level never lowers it.
-		if (currLevel > num)												//Checking new value for completed game level
+		if (currLevel > levelsComplete)												//Checking new value for completed game level
 			PlayerPrefs.SetInt ("LevelsComplete", currLevel);
 	}
 
 	public void checkUnlockedSkins(out string stars)						//The function checks skins for unlocking and returns amount of collected stars
 	{
-		bool flag = false;
+		bool skinUnlocked = false;
 		stars = pause.GetComponent<LevelSelect> ().getAmountOfStars ();
 		// The star string is stored encoded, so it is decoded before comparing with the 10, 45 and
 		// 75 thresholds; a value that is not a number makes int.Parse throw.
 		if (PlayerPrefs.GetInt ("Ball2isEnabled", 0) == 0 && int.Parse (Encryption.Decode (stars, Encryption.key)) >= 10) {
 			PlayerPrefs.SetInt ("Unlocked ball", 2);
-			flag = true;
+			skinUnlocked = true;
 		}
 		// Checks run in rising order, so when several skins unlock at once the last one that
 		// passes, the highest, is the one kept in "Unlocked ball".
 		if (PlayerPrefs.GetInt ("Ball6isEnabled", 0) == 0 && int.Parse (Encryption.Decode (stars, Encryption.key)) >= 45) {
 			PlayerPrefs.SetInt ("Unlocked ball", 6);
-			flag = true;
+			skinUnlocked = true;
 		}
 		if (PlayerPrefs.GetInt ("Ball9isEnabled", 0) == 0 && int.Parse (Encryption.Decode (stars, Encryption.key)) >= 75) {
 			PlayerPrefs.SetInt ("Unlocked ball", 9);
-			flag = true;
+			skinUnlocked = true;
 		}
-		if (flag)
+		if (skinUnlocked)
 			win_or_lose.transform.Find ("Menu button").Find ("Ball unlocked").gameObject.SetActive (true);
 		else
 			PlayerPrefs.SetInt ("Unlocked ball", -1);

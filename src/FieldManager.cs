@@ -42,8 +42,8 @@ public class FieldManager : MonoBehaviour
         CreateTiles();
         
         text = GameObject.FindWithTag("Text");
-        Display script = GameObject.Find("Text and sprites").GetComponent<Display>();
-        endlessMode = script.getMode();
+        Display display = GameObject.Find("Text and sprites").GetComponent<Display>();
+        endlessMode = display.getMode();
 
         if (endlessMode)
         {

@@ -31,8 +31,8 @@ public class FieldPiece : MonoBehaviour
         sfx = canvas.GetComponent<Sounds>();
         anim = gameObject.GetComponent<Animator>();
         
-        Display script = GameObject.Find("Text and sprites").GetComponent<Display>();
-        endlessMode = script.getMode();
+        Display display = GameObject.Find("Text and sprites").GetComponent<Display>();
+        endlessMode = display.getMode();
 
         if (endlessMode)
         {

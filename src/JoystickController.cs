@@ -167,10 +167,10 @@ public class JoystickController : MonoBehaviour {
                 }
                 move = true;
                 
-                Vector3 v1 = Camera.main.transform.InverseTransformPoint (0, 0, 0);
+                Vector3 camPos = Camera.main.transform.InverseTransformPoint (0, 0, 0);
                 
                 // Mouse position is used here even on Android, where the ray came from the touch.
-                stick.transform.position = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, (v1.z) - 22.75f));
+                stick.transform.position = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, (camPos.z) - 22.75f));
 
                 // Alpha is compared exactly to 0.6 and 0.95; these are the only values this class
                 // assigns, so the two states toggle.

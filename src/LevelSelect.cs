@@ -193,30 +193,30 @@ public class LevelSelect : MonoBehaviour {
     }
     
     private void showStarsOnMenu(int num) {
-        int iter = 0;
+        int stars = 0;
         // Missing key means zero stars, all sprites left as they are.
         if (PlayerPrefs.HasKey("StarsOfLevel" + (num + 1))) {
-            iter = PlayerPrefs.GetInt("StarsOfLevel" + (num + 1));
+            stars = PlayerPrefs.GetInt("StarsOfLevel" + (num + 1));
         }
-        if (iter >= 1) {
+        if (stars >= 1) {
             levels[num].transform.FindChild("Stars").FindChild("First star").GetComponent<Image>().sprite = fullStar;
         }
-        if (iter >= 2) {
+        if (stars >= 2) {
             levels[num].transform.FindChild("Stars").FindChild("Second star").GetComponent<Image>().sprite = fullStar;
         }
-        if (iter >= 3) {
+        if (stars >= 3) {
             levels[num].transform.FindChild("Stars").FindChild("Third star").GetComponent<Image>().sprite = fullStar;
         }
     }
     
     public string getAmountOfStars() {
-        string tmp = Encryption.Encode("0", Encryption.key);
+        string stars = Encryption.Encode("0", Encryption.key);
         // Sums stars from level 1 upward and stops at the first level with no record or zero
         // stars, so later levels are not counted. The total is kept encoded and decoded each step.
         for (int i = 0; PlayerPrefs.HasKey("StarsOfLevel" + (i + 1)) && PlayerPrefs.GetInt("StarsOfLevel" + (i + 1)) > 0; i++) {
-            tmp = Encryption.Encode(string.Empty + (int.Parse(Encryption.Decode(tmp, Encryption.key)) + PlayerPrefs.GetInt("StarsOfLevel" + (i + 1))), Encryption.key);
+            stars = Encryption.Encode(string.Empty + (int.Parse(Encryption.Decode(stars, Encryption.key)) + PlayerPrefs.GetInt("StarsOfLevel" + (i + 1))), Encryption.key);
         }
         
-        return tmp;
+        return stars;
     }
 }

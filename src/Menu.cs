@@ -55,10 +55,10 @@ public class Menu : MonoBehaviour
     {
         // A scene left while paused would otherwise keep the time scale at 0 and freeze the menu.
         Time.timeScale = 1f;
-        GameObject temp = GameObject.FindGameObjectWithTag("Music");
-        if (temp != null)
+        GameObject music = GameObject.FindGameObjectWithTag("Music");
+        if (music != null)
         {
-            Destroy(temp);
+            Destroy(music);
         }
 
         // The "Tactum downloaded" key has three states: 0 not installed, 1 installed but not yet
@@ -120,8 +120,8 @@ public class Menu : MonoBehaviour
     /// </summary>
     private bool checkApplication(string appBundleId)
     {
-        AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
         AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
         AndroidJavaObject launchIntent = null;
         try

@@ -100,18 +100,18 @@ public class ScoreManager : MonoBehaviour {
 		if (scoreForCoin >= pointsPerCoin) {
 			// Whole coins are paid out and the remainder carries over; 2300 points at 1000 each
 			// give 2 coins and keep 300.
-			int discr = scoreForCoin / pointsPerCoin;
+			int coins = scoreForCoin / pointsPerCoin;
 			scoreForCoin = scoreForCoin % pointsPerCoin;
-			XonixCoins.incCoins (discr);
+			XonixCoins.incCoins (coins);
 			if (timerForAnim > 0) {
-				coinStorage += discr;
+				coinStorage += coins;
 				animWait = true;
 			} else { 
-				coinsOfLevel = Encryption.Encode((int.Parse (Encryption.Decode(coinsOfLevel, Encryption.key)) + discr).ToString (), Encryption.key);
+				coinsOfLevel = Encryption.Encode((int.Parse (Encryption.Decode(coinsOfLevel, Encryption.key)) + coins).ToString (), Encryption.key);
 				if (int.Parse(Encryption.Decode(coinsOfLevel, Encryption.key)) > int.Parse(Encryption.Decode(PlayerPrefs.GetString("SE max coins"), Encryption.key))) {
 					PlayerPrefs.SetString ("SE max coins", coinsOfLevel);
 				}
-				coinPic.transform.Find ("New coins").Find ("Value").GetComponent<Text> ().text = "+" + discr;
+				coinPic.transform.Find ("New coins").Find ("Value").GetComponent<Text> ().text = "+" + coins;
 				StartCoroutine (coinAnim ());
 			}
 		}

@@ -56,7 +56,7 @@ public class SeaEnemy : Enemy {
 	/// </summary>
 	void clashWithMark() {
 		float x, z;
-		bool flag = false;
+		bool markNear = false;
 		x = transform.position.x;
 		z = transform.position.z;
 		marks = GameObject.FindGameObjectsWithTag("Mark");
@@ -65,13 +65,13 @@ public class SeaEnemy : Enemy {
 				if (marks [i].transform.position.z > z - dangerDist) {
 					if (marks [i].transform.position.x < x + dangerDist) {
 						if (marks [i].transform.position.z < z + dangerDist) {
-							flag = true;
+							markNear = true;
 						}
 					}
 				}
 			}
 		}
-		if (flag) {
+		if (markNear) {
 			for (int i = 0; i < marks.Length; i++) {
 				marks [i].GetComponent<FieldPiece> ().destroyMark ();
 			}

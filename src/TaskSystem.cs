@@ -628,47 +628,47 @@ public class TaskSystem : MonoBehaviour {
 	/// checkSelectedPart flag is true for a full capture and false for the untouched check.
 	/// </summary>
 	public void checkSelectedZone() {
-		bool f;
+		bool seizedNow;
 		if ((int)firstTask [0] == 4) {
-			f = fm.checkSelectedPart((ArrayList)firstTask[1], true);
-			if (f != seized) {
-				if (f)
+			seizedNow = fm.checkSelectedPart((ArrayList)firstTask[1], true);
+			if (seizedNow != seized) {
+				if (seizedNow)
 					taskStatus1.GetComponent<SpriteRenderer> ().sprite = completed;
 				else
 					taskStatus1.GetComponent<SpriteRenderer> ().sprite = warning;
 				// seized and untouched are single fields. Both tasks read them, whichever slot
 				// holds the zone task.
-				seized = f;
+				seized = seizedNow;
 			}
 		}
 		if ((int)secondTask [0] == 4) {
-			f = fm.checkSelectedPart((ArrayList)secondTask[1], true);
-			if (f != seized) {
-				if (f)
+			seizedNow = fm.checkSelectedPart((ArrayList)secondTask[1], true);
+			if (seizedNow != seized) {
+				if (seizedNow)
 					taskStatus2.GetComponent<SpriteRenderer> ().sprite = completed;
 				else
 					taskStatus2.GetComponent<SpriteRenderer> ().sprite = warning;
-				seized = f;
+				seized = seizedNow;
 			}
 		}
 		if ((int)firstTask [0] == 5) {
-			bool u = fm.checkSelectedPart((ArrayList)firstTask [1], false);
-			if (u != untouched) {
-				if (u)
+			bool untouchedNow = fm.checkSelectedPart((ArrayList)firstTask [1], false);
+			if (untouchedNow != untouched) {
+				if (untouchedNow)
 					taskStatus1.GetComponent<SpriteRenderer> ().sprite = completed;
 				else
 					taskStatus1.GetComponent<SpriteRenderer> ().sprite = failed;
-				untouched = u;
+				untouched = untouchedNow;
 			}
 		}
 		if ((int)secondTask [0] == 5) {
-			bool u = fm.checkSelectedPart((ArrayList)secondTask [1], false);
-			if (u != untouched) {
-				if (u)
+			bool untouchedNow = fm.checkSelectedPart((ArrayList)secondTask [1], false);
+			if (untouchedNow != untouched) {
+				if (untouchedNow)
 					taskStatus2.GetComponent<SpriteRenderer> ().sprite = completed;
 				else
 					taskStatus2.GetComponent<SpriteRenderer> ().sprite = failed;
-				untouched = u;
+				untouched = untouchedNow;
 			}
 		}
 	}
@@ -730,12 +730,12 @@ public class TaskSystem : MonoBehaviour {
 	/// grid x subtracts from world z. For example, grid (18.5,16) maps to world (20,7.5).
 	/// </summary>
 	public Vector2 getWorldCoords(Vector2 vect) {
-		Vector2 temp = new Vector2 (20, 15); // 0:0
-		Vector2 secondTemp = new Vector2 (11, 16);
-		Vector2 third = vect - secondTemp;
-		temp.x += third.y;
-		temp.y -= third.x;
-		return temp;
+		Vector2 world = new Vector2 (20, 15); // 0:0
+		Vector2 gridCentre = new Vector2 (11, 16);
+		Vector2 offset = vect - gridCentre;
+		world.x += offset.y;
+		world.y -= offset.x;
+		return world;
 	}
 
 	/// <summary>
