@@ -1,4 +1,4 @@
-// L6: captures drop bonuses by luck; life, slowing and acceleration apply with the upgrade rates,
+// Captures drop bonuses by luck; life, slowing and acceleration apply with the upgrade rates,
 // show their timers and end on time; an enemy destroys a bonus it touches.
 using System.Linq;
 using UnityEngine;

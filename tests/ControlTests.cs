@@ -1,4 +1,4 @@
-// L1: the level's starting shapes, a capture with the keyboard, the joystick and swipes.
+// The level's starting shapes, a capture with the keyboard, the joystick and swipes.
 using System.Linq;
 using UnityEngine;
 using Xunit;

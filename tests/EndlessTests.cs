@@ -1,4 +1,4 @@
-// E1-E3: endless mode's score and coins, rounds at 70%, and the game over with its record.
+// Endless mode's score and coins, rounds at 70%, and the game over with its record.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// L4: each enemy class does what its script says. Some tests put an enemy or a spike in place
+// Each enemy class does what its script says. Some tests put an enemy or a spike in place
 // first, then let the frames run the game's own collision code.
 using System.Collections.Generic;
 using System.Linq;

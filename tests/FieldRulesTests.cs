@@ -1,4 +1,4 @@
-// Rules under the level jobs: world to grid, the capture fill, checkForHoles, star coins, Timer.
+// Rules under the levels: world to grid, the capture fill, checkForHoles, star coins, Timer.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// G1-G2: stored figures are kept encoded and grow with play; the camera and menu fit the screen;
+// Stored figures are kept encoded and grow with play; the camera and menu fit the screen;
 // one music player lives across scenes; enemies' balls spin; the ball wears the chosen skin.
 using System.Linq;
 using UnityEngine;

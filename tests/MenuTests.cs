@@ -1,4 +1,4 @@
-// M1-M9: the menu's panels, exit, popups, cross-promotion, language, sound, level select, shop and
+// The menu's panels, exit, popups, cross-promotion, language, sound, level select, shop and
 // upgrades, and statistics.
 using System.IO;
 using System.Linq;

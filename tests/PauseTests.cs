@@ -1,4 +1,4 @@
-// L7: pause, play with the countdown, restart, menu, Escape and the control settings.
+// Pause, play with the countdown, restart, menu, Escape and the control settings.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;

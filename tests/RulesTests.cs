@@ -1,4 +1,4 @@
-// Rules that the jobs rest on: the saved values' encoding, coins, number formatting, translation
+// Rules that the game rests on: the saved values' encoding, coins, number formatting, translation
 // and the cloud save's data format.
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// M10-M12 and L9: daily videos with the date service, ads between games, Play Games sign-in,
+// Daily videos with the date service, ads between games, Play Games sign-in,
 // achievements, leaderboards and the cloud save.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// L3: both tasks of a level are shown with their texts and progress and change colour and sprite
+// Both tasks of a level are shown with their texts and progress and change colour and sprite
 // as time, cuts, lives and the marked zones change.
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// L8: the tutorials of levels 1 and 2 walked to the end, and remembered afterwards.
+// The tutorials of levels 1 and 2 walked to the end, and remembered afterwards.
 using UnityEngine;
 using Xunit;
 
