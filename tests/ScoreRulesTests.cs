@@ -1,6 +1,5 @@
 // Rules under endless mode and Play Games: score and coin arithmetic, the multiplier's rounding,
 // the time bonus by level, the cloud copy comparison both ways and the achievement thresholds.
-using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
